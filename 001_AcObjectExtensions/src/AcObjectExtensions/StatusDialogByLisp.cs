@@ -29,7 +29,7 @@ namespace AcObjectExtensions
             _db = HostApplicationServices.WorkingDatabase;
             _doc = Application.DocumentManager.MdiActiveDocument;
             _ed = _doc.Editor;
-            _StatusDialog = new AcObjectExtensions.StatusDialog.StatusWindow(_DialogTitle, _Title, _tabTitle);
+            _StatusDialog = new StatusDialog.StatusWindow(_DialogTitle, _Title, _tabTitle);
         }
         internal static void _myInit(List<string> _StatusEntries)
         {
@@ -38,7 +38,7 @@ namespace AcObjectExtensions
             _ed = _doc.Editor;
             // The dialog is titled with the displayed application name, and each list entry
             // becomes one item in the given order.
-            _StatusDialog = new AcObjectExtensions.StatusDialog.StatusWindow(_ApplicationNameDisplayed);
+            _StatusDialog = new StatusDialog.StatusWindow(_ApplicationNameDisplayed);
             foreach (string _se in _StatusEntries)
             {
                 _StatusDialog.AddItem(_se);
@@ -49,7 +49,7 @@ namespace AcObjectExtensions
             _db = HostApplicationServices.WorkingDatabase;
             _doc = Application.DocumentManager.MdiActiveDocument;
             _ed = _doc.Editor;
-            _StatusDialog = new AcObjectExtensions.StatusDialog.StatusWindow(_ApplicationNameDisplayed);
+            _StatusDialog = new StatusDialog.StatusWindow(_ApplicationNameDisplayed);
             foreach (KeyValuePair<string, int> _se in _StatusEntries)
             {
                 // Each key becomes an item, and its int value is passed along with it to the

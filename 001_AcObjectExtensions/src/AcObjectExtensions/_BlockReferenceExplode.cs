@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MainArea;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Colors;

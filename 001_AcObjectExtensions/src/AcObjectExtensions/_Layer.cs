@@ -7,11 +7,8 @@ using Autodesk.AutoCAD.ApplicationServices;
 using COD = Autodesk.AutoCAD.Colors;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.EditorInput;
-using ACAD_Shared;
 using WF = System.Windows.Forms;
 using CED = Autodesk.AutoCAD.EditorInput;
-using ACADShared;
-using Res = ACADShared.LSP_Dialoge;
 
 namespace AcObjectExtensions
 {

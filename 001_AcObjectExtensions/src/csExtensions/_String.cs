@@ -357,7 +357,7 @@ namespace csExtensions {
 
 
         /// <summary>
-        /// SHA1-Verschlüsselung (Validierung anschließend mittels dtSHA1Decrypt()). Base64_Encoding
+        /// SHA1-Hashwert (Einweg, nicht umkehrbar; Validierung durch erneutes Hashen und Vergleichen). Base64_Encoding
         /// </summary>
         /// <param name="_value"></param>
         /// <returns></returns>
@@ -366,7 +366,7 @@ namespace csExtensions {
         }
 
         /// <summary>
-        /// SHA1-Entschlüsselung (Validierung). Base64 Decoding
+        /// Nicht möglich: ein SHA1-Hashwert lässt sich nicht entschlüsseln, löst immer NotSupportedException aus
         /// </summary>
         /// <param name="_value"></param>
         /// <returns></returns>

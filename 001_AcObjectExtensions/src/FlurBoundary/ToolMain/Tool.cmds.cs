@@ -134,7 +134,7 @@ namespace FlurBoundary.ToolMain
         /// </summary>
         private void SetEmptyImage()
         {
-            Bitmap bmpImage = Properties.Resources.cmdIcon;
+            Bitmap bmpImage = AcObjectExtensions.AcObjectExtensions.cmdIcon;
             using (MemoryStream ms = new MemoryStream())
             {
                 bmpImage.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);

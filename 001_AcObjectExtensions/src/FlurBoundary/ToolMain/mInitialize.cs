@@ -141,7 +141,7 @@ namespace FlurBoundary.ToolMain
             _commands = new List<CommandInfo>();
             // Only the first command is flagged for a ribbon button; the other two are listed in
             // the banner only.
-            _commands.Add(new CommandInfo(commands.cmdFlurBoundary, commands.cmdFlurBoundary_Description, true, FlurBoundary.Properties.Resources.cmdIcon));
+            _commands.Add(new CommandInfo(commands.cmdFlurBoundary, commands.cmdFlurBoundary_Description, true, AcObjectExtensions.AcObjectExtensions.cmdIcon));
             _commands.Add(new CommandInfo("LizenzInfo-FlurBoundary", "Lizenzinformationen anzeigen", false));
             _commands.Add(new CommandInfo(commands.cmdFlurBoundaryUnregister, commands.cmdFlurBoundaryUnregister_Description, false));
             foreach (CommandInfo _info in _commands)
@@ -214,6 +214,8 @@ namespace FlurBoundary.ToolMain
             #endregion
 
             // ***************************************
+            _Application_Idle = new EventHandler(Application_Idle);
+            Application.Idle += _Application_Idle;
         }
 
         #region neu OneClick
