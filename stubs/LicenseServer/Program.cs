@@ -2,7 +2,6 @@
 // It hosts the project's ILicenseService (BasicHttpBinding) and ALWAYS refuses: every answer is a
 // LicenseInfo with IsValid = false. It grants no licence, test licences included.
 using System;
-using System.IO;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
@@ -48,8 +47,7 @@ namespace LicenseServer
         public const string DefaultAddress = "http://127.0.0.1:8733/LicenseService";
 
         /// <summary>
-        /// LicenseServer.exe [address]. Runs until standard input ends or the process is killed.
-        /// Started in the background (standard input is /dev/null) it runs until killed.
+        /// LicenseServer.exe [address]. Runs until the process is killed.
         /// </summary>
         public static int Main(string[] args)
         {
@@ -59,45 +57,9 @@ namespace LicenseServer
                 _host.AddServiceEndpoint(typeof(ILicenseService), new BasicHttpBinding(), new Uri(_address));
                 _host.Open();
                 Console.WriteLine("Lizenzserver (Stand-in) lauscht auf " + _address);
-
-                if (StdinIsDevNull())
-                {
-                    Thread.Sleep(Timeout.Infinite);
-                }
-                while (Console.In.ReadLine() != null)
-                {
-                }
-                _host.Close();
+                Thread.Sleep(Timeout.Infinite);
             }
             return 0;
-        }
-
-        private static bool StdinIsDevNull()
-        {
-            try
-            {
-                // Linux: the target of /proc/self/fd/0; a shell's "cmd &" gives /dev/null.
-                if (!Directory.Exists("/proc/self/fd"))
-                {
-                    return false;
-                }
-                string _target = ReadLink("/proc/self/fd/0");
-                return _target == null || _target == "/dev/null";
-            }
-            catch (Exception)
-            {
-                return false;
-            }
-        }
-
-        [System.Runtime.InteropServices.DllImport("libc", SetLastError = true)]
-        private static extern IntPtr readlink(string path, byte[] buf, IntPtr bufsiz);
-
-        private static string ReadLink(string path)
-        {
-            byte[] _buf = new byte[4096];
-            long _n = readlink(path, _buf, new IntPtr(_buf.Length)).ToInt64();
-            return _n < 0 ? null : System.Text.Encoding.UTF8.GetString(_buf, 0, (int)_n);
         }
     }
 }

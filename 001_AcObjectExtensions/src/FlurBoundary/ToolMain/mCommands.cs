@@ -1,3 +1,4 @@
+using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Runtime;
 
 [assembly: ExtensionApplication(typeof(FlurBoundary.ToolMain.mInitialize))]
@@ -15,12 +16,20 @@ namespace FlurBoundary.ToolMain
         [CommandMethod(_CommandGroup, "FLURBOUNDARY", CommandFlags.Modal)]
         public void cmdFlurBoundary()
         {
+            // Nur mit gültiger Lizenz; sonst bleibt die Zeichnung unverändert.
+            if (mInitialize._lwDialog == null || !mInitialize._lwDialog.IsLicenseValid)
+            {
+                Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage("\nKeine gültige Lizenz für " + mInitialize._ToolName + ": "
+                    + (mInitialize._lwDialog == null ? "die Lizenz wurde nicht geprüft." : mInitialize._lwDialog.StatusText));
+                return;
+            }
             Tool.RunTool(false, false);
         }
 
         [CommandMethod(_CommandGroup, "LizenzInfo-FlurBoundary", CommandFlags.Modal)]
         public void cmdLizenzInfo()
         {
+            Application.ShowModelessDialog(mInitialize._lwDialog);
         }
 
         [CommandMethod(_CommandGroup, "FLURBOUNDARYUNREGISTER", CommandFlags.Modal)]
