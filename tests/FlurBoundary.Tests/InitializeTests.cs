@@ -40,6 +40,19 @@ namespace FlurBoundary.Tests
             Assert.Contains(Path.GetDirectoryName(dll), (string)Application.GetSystemVariable("TRUSTEDPATHS"));
         }
 
+        [Fact]
+        public void Unregister_RemovesTheEntriesThatLoadingWrote()
+        {
+            StringWriter output = Host.NewDrawing();
+            new mInitialize().Initialize();
+            Assert.NotNull(Registry.CurrentUser.OpenSubKey(ApplicationKey));
+
+            new mCommands().cmdFlurBoundaryUnregister();
+
+            Assert.Null(Registry.CurrentUser.OpenSubKey(ApplicationKey));
+            Assert.Contains("entfernt: HKEY_CURRENT_USER\\" + ApplicationKey, output.ToString());
+        }
+
         [Theory]
         [InlineData("de-AT", "de-DE")]
         [InlineData("fr-FR", "en-US")]

@@ -42,5 +42,22 @@ namespace FlurBoundary.ToolMain
                 }
             }
         }
+
+        /// <summary>
+        /// Entfernt Applications\&lt;Name&gt; samt Befehlen und Befehlsgruppen; gibt den entfernten Schlüssel zurück, null wenn es keinen gab
+        /// </summary>
+        internal static string DeleteDemandLoadingEntries(string _AppName)
+        {
+            string _key = ApplicationsKey + _AppName;
+            using (RegistryKey _app = Registry.CurrentUser.OpenSubKey(_key))
+            {
+                if (_app == null)
+                {
+                    return null;
+                }
+            }
+            Registry.CurrentUser.DeleteSubKeyTree(_key);
+            return _key;
+        }
     }
 }

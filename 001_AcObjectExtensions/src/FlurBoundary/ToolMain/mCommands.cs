@@ -9,7 +9,7 @@ namespace FlurBoundary.ToolMain
     /// <summary>
     /// Die Befehle des Programms; die Namen stehen auch in commands.resx
     /// </summary>
-    public class mCommands
+    public class mCommands : mInitialize
     {
         private const string _CommandGroup = mInitialize._ToolName;
 
@@ -35,6 +35,10 @@ namespace FlurBoundary.ToolMain
         [CommandMethod(_CommandGroup, "FLURBOUNDARYUNREGISTER", CommandFlags.Modal)]
         public void cmdFlurBoundaryUnregister()
         {
+            string _removed = RegistryUpdate.DeleteDemandLoadingEntries(ApplicationName);
+            Application.DocumentManager.MdiActiveDocument.Editor.WriteMessage(_removed == null
+                ? "\nKeine Einträge für das automatische Laden von " + ApplicationName + " gefunden."
+                : "\nEinträge für das automatische Laden entfernt: HKEY_CURRENT_USER\\" + _removed);
         }
     }
 }
