@@ -19,6 +19,7 @@ namespace FlurBoundary.Tests
         {
             StringWriter output = Host.NewDrawing();
             Registry.CurrentUser.DeleteSubKeyTree(ApplicationKey, false);
+            Application.SetSystemVariable("TRUSTEDPATHS", "");
 
             new mInitialize().Initialize();
 
@@ -38,6 +39,19 @@ namespace FlurBoundary.Tests
             Assert.Contains(": \"LizenzInfo-FlurBoundary\"", banner);
             Assert.Contains(": \"FLURBOUNDARYUNREGISTER\"", banner);
             Assert.Contains(Path.GetDirectoryName(dll), (string)Application.GetSystemVariable("TRUSTEDPATHS"));
+        }
+
+        [Fact]
+        public void Initialize_LeavesTrustedPaths_WhenTheFolderIsListedInOtherCase()
+        {
+            Host.NewDrawing();
+            string folder = Path.GetDirectoryName(typeof(mInitialize).Assembly.Location);
+            string listed = @"C:\ANDERE;" + folder.ToLower() + Path.DirectorySeparatorChar;
+            Application.SetSystemVariable("TRUSTEDPATHS", listed);
+
+            new mInitialize().Initialize();
+
+            Assert.Equal(listed, Application.GetSystemVariable("TRUSTEDPATHS"));
         }
 
         [Fact]
