@@ -1,6 +1,5 @@
 using System;
 using System.ServiceModel;
-using System.ServiceModel.Channels;
 using System.Threading.Tasks;
 
 namespace Licensing
@@ -12,27 +11,11 @@ namespace Licensing
     /// </summary>
     public class LicenseServiceClient : ClientBase<ILicenseService>, ILicenseService
     {
-        public LicenseServiceClient(Binding binding, EndpointAddress remoteAddress)
-            : base(binding, remoteAddress)
-        {
-        }
-
-        /// <summary>Client für <paramref name="address"/> mit BasicHttpBinding und kurzer Zeitgrenze.</summary>
+        /// <summary>Client für <paramref name="address"/> mit BasicHttpBinding; alle Zeitgrenzen (Öffnen, Senden, Empfangen, Schließen) sind <paramref name="timeout"/>.</summary>
         public LicenseServiceClient(string address, TimeSpan timeout)
-            : this(CreateBinding(timeout), new EndpointAddress(address))
+            : base(new BasicHttpBinding { OpenTimeout = timeout, SendTimeout = timeout, ReceiveTimeout = timeout, CloseTimeout = timeout },
+                   new EndpointAddress(address))
         {
-        }
-
-        /// <summary>BasicHttpBinding, dessen Zeitgrenzen (Öffnen, Senden, Empfangen, Schließen) alle <paramref name="timeout"/> sind.</summary>
-        public static BasicHttpBinding CreateBinding(TimeSpan timeout)
-        {
-            return new BasicHttpBinding
-            {
-                OpenTimeout = timeout,
-                SendTimeout = timeout,
-                ReceiveTimeout = timeout,
-                CloseTimeout = timeout,
-            };
         }
 
         public LicenseInfo CheckLicense(LicenseInfo _clientGeneratedLicenseInfo, bool _createTestLicense, int _testDuration)
