@@ -37,16 +37,10 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
     public partial class DocumentCollection
     {
-        private Document _active;
-
         internal DocumentCollection() { }
 
-        // The setter is stand-in only; the first read creates a document on a new drawing.
-        public Document MdiActiveDocument
-        {
-            get => _active ?? (_active = new Document(new Database(true, true)));
-            set => _active = value;
-        }
+        // The setter is stand-in only; the host starts with a document on a new drawing, null is no drawing.
+        public Document MdiActiveDocument { get; set; } = new Document(new Database(true, true));
     }
 
     public partial class Document

@@ -484,7 +484,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         private HostApplicationServices() { }
 
-        public static Database WorkingDatabase => Application.DocumentManager.MdiActiveDocument.Database;
+        public static Database WorkingDatabase => Application.DocumentManager.MdiActiveDocument?.Database;
         public static HostApplicationServices Current { get; } = new HostApplicationServices();
 
         public string UserRegistryProductRootKey => ProductRootKey;

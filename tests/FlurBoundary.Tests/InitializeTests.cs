@@ -55,6 +55,24 @@ namespace FlurBoundary.Tests
         }
 
         [Fact]
+        public void Initialize_AtStartupWithoutDrawing_StillAddsTheTrustedPath()
+        {
+            Application.DocumentManager.MdiActiveDocument = null;
+            Application.SetSystemVariable("TRUSTEDPATHS", "");
+            try
+            {
+                new mInitialize().Initialize();
+            }
+            finally
+            {
+                Host.NewDrawing();
+            }
+
+            string folder = Path.GetDirectoryName(typeof(mInitialize).Assembly.Location);
+            Assert.Contains(folder, (string)Application.GetSystemVariable("TRUSTEDPATHS"));
+        }
+
+        [Fact]
         public void Unregister_RemovesTheEntriesThatLoadingWrote()
         {
             StringWriter output = Host.NewDrawing();

@@ -46,23 +46,23 @@ namespace FlurBoundary.Tests
         }
 
         [Fact]
-        public void GetString_AcceptsTextShorterThanLimit()
+        public void GetString_AcceptsTextAsLongAsTheLimit()
         {
             using (var dlg = new GetString("Text", "Name:", "", 5))
             {
-                Input(dlg).Text = "abcd";
+                Input(dlg).Text = "abcde";
                 Assert.True(Ok(dlg).Enabled);
-                Assert.Equal("abcd", dlg.Result);
+                Assert.Equal("abcde", dlg.Result);
                 Assert.Equal("", Error(dlg));
             }
         }
 
         [Fact]
-        public void GetString_RejectsTextAtLimit()
+        public void GetString_RejectsTextOverTheLimit()
         {
             using (var dlg = new GetString("Text", "Name:", "", 5))
             {
-                Input(dlg).Text = "abcde";
+                Input(dlg).Text = "abcdef";
                 Assert.False(Ok(dlg).Enabled);
                 Assert.Equal("", dlg.Result);
                 Assert.NotEmpty(Error(dlg));

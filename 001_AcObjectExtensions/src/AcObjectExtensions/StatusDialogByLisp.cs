@@ -21,14 +21,14 @@ namespace AcObjectExtensions
         #region Progress-Dialog
 
         /// <summary>
-        /// Every overload replaces the shared dialog, so a dialog that is already open stops being
-        /// referenced here.
+        /// Every overload replaces the shared dialog; a dialog that is still open is closed first.
         /// </summary>
         internal static void _myInit(string _DialogTitle, string _Title, string _tabTitle)
         {
             _db = HostApplicationServices.WorkingDatabase;
             _doc = Application.DocumentManager.MdiActiveDocument;
             _ed = _doc.Editor;
+            SD_Close(true);
             _StatusDialog = new StatusDialog.StatusWindow(_DialogTitle, _Title, _tabTitle);
         }
         internal static void _myInit(List<string> _StatusEntries)
@@ -36,6 +36,7 @@ namespace AcObjectExtensions
             _db = HostApplicationServices.WorkingDatabase;
             _doc = Application.DocumentManager.MdiActiveDocument;
             _ed = _doc.Editor;
+            SD_Close(true);
             // The dialog is titled with the displayed application name, and each list entry
             // becomes one item in the given order.
             _StatusDialog = new StatusDialog.StatusWindow(_ApplicationNameDisplayed);
@@ -49,6 +50,7 @@ namespace AcObjectExtensions
             _db = HostApplicationServices.WorkingDatabase;
             _doc = Application.DocumentManager.MdiActiveDocument;
             _ed = _doc.Editor;
+            SD_Close(true);
             _StatusDialog = new StatusDialog.StatusWindow(_ApplicationNameDisplayed);
             foreach (KeyValuePair<string, int> _se in _StatusEntries)
             {
@@ -92,7 +94,7 @@ namespace AcObjectExtensions
         {
             foreach (string _s in _Items)
             {
-                SD_AddItem(_s);
+                if (!SD_AddItem(_s)) return false;
             }
             return true;
         }

@@ -9,7 +9,7 @@ namespace csExtensions {
 
         /// <summary>
         /// Delimiters used by dtReplaceWholeWords; every pair of them is tried, so each entry added
-        /// raises the number of Replace calls with the square of the list size.
+        /// raises the number of replacements with the square of the list size.
         /// </summary>
         private static List<string> _Trennzeichen = new List<string> { " ", ".", ",", ";", "?", "!", "\"", "|", "'", "\n", "\f", "\r", "\t", @"\" };
 
@@ -98,9 +98,8 @@ namespace csExtensions {
         /// <param name="_replaceWith"></param>
         /// <returns></returns>
         internal static string dtReplaceWholeWords(this string _inputString, string _searchAfter, string _replaceWith) {
-            // Replaces only where a delimiter from _Trennzeichen touches the search text on at
-            // least one side, so "cat" in "concat" stays. A match at the very start or end of the
-            // string with no delimiter beside it is left alone.
+            // Replaces only where a delimiter from _Trennzeichen, or the start or end of the string,
+            // stands on each side of the search text, so "cat" in "concat" or "cats" stays.
             string _s = _inputString;
 
             // Equal lengths mean the input can only contain the search text as a whole, so a plain
@@ -110,12 +109,12 @@ namespace csExtensions {
                 return _s;
             }
             foreach (string _t in _Trennzeichen) {
-                _s = _s.Replace(_searchAfter + _t, _replaceWith + _t);
-                _s = _s.Replace(_t + _searchAfter, _t + _replaceWith);
+                if (_s.StartsWith(_searchAfter + _t, StringComparison.Ordinal)) _s = _replaceWith + _s.Substring(_searchAfter.Length);
+                if (_s.EndsWith(_t + _searchAfter, StringComparison.Ordinal)) _s = _s.Substring(0, _s.Length - _searchAfter.Length) + _replaceWith;
                 foreach (string _ti in _Trennzeichen) {
-                    // Covers a word enclosed on both sides by two different delimiters, for
-                    // example ".cat,".
-                    _s = _s.Replace(_ti + _searchAfter + _t, _ti + _replaceWith + _t);
+                    // Covers a word enclosed on both sides by two delimiters, for example ".cat,";
+                    // the delimiters are not consumed, so "cat cat" replaces both.
+                    _s = Regex.Replace(_s, "(?<=" + Regex.Escape(_ti) + ")" + Regex.Escape(_searchAfter) + "(?=" + Regex.Escape(_t) + ")", _replaceWith.Replace("$", "$$"));
                 }
             }
             return _s;
@@ -586,6 +585,9 @@ namespace csExtensions {
                         to.SetNextIndex();
                         return;
                     });
+                    // The exhausted words are shown in capitals; the clashes left among the others
+                    // are resolved without them.
+                    GetKeyWords(_q);
 
                     // The list passed in is cleared and refilled in place, so the caller sees the
                     // new order; without that the order change would be lost, since

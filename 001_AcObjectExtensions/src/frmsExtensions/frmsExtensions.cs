@@ -199,9 +199,8 @@ namespace frmsExtensions
                 cmd_ok.Enabled = true;
                 return;
             }
-            // Strict comparison: the text must be shorter than the limit, so a limit of 10 accepts
-            // at most 9 characters.
-            if (_val.Length < _maxlength)
+            // The limit is the longest text accepted, so a limit of 10 accepts 10 characters.
+            if (_val.Length <= _maxlength)
             {
                 ep.SetError((Control)txt_Text, "");
                 Result = _val;

@@ -156,17 +156,18 @@ namespace FlurBoundary.ToolMain
             // These locals hide the static fields of the same names, so the shared _db, _doc and
             // _ed are not set here.
             Database _db = HostApplicationServices.WorkingDatabase;
+            // Loaded at startup before a drawing is active, there is no document and so no banner.
             Document _doc = Application.DocumentManager.MdiActiveDocument;
-            Editor _ed = _doc.Editor;
-            _ed.WriteMessage("\n-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+");
-            _ed.WriteMessage("\n" + _Company);
-            _ed.WriteMessage("\n" + _ApplicationNameDisplayed);
+            Editor _ed = _doc?.Editor;
+            _ed?.WriteMessage("\n-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+");
+            _ed?.WriteMessage("\n" + _Company);
+            _ed?.WriteMessage("\n" + _ApplicationNameDisplayed);
             foreach (string _s in _CommandsDisplayed)
             {
-                _ed.WriteMessage("\n" + _s);
+                _ed?.WriteMessage("\n" + _s);
 
             }
-            _ed.WriteMessage("\n-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+");
+            _ed?.WriteMessage("\n-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+");
 
             // ***************************************
             #endregion
@@ -226,8 +227,8 @@ namespace FlurBoundary.ToolMain
         private void Application_Idle(object sender, EventArgs e)
         {
             Document _doc = Application.DocumentManager.MdiActiveDocument;
-            Editor _ed = _doc.Editor;
-            _ed.WriteMessage("\n-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+");
+            Editor _ed = _doc?.Editor;
+            _ed?.WriteMessage("\n-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+");
             Assembly _assembly = Assembly.GetExecutingAssembly();
             try
             {
@@ -236,10 +237,10 @@ namespace FlurBoundary.ToolMain
                     if (_info.CreateRibbonButton)
                     {
                         AcObjectExtensions._Ribbon.dtAddRibbonButton(_assembly,_RibbonTabName, _RibbonPanelName, _info.Name, _info.Command,_info.Description,_info.ImageData);
-                        _ed.WriteMessage("\nRibbon-Button erzeugt für: " + _info.Name);
+                        _ed?.WriteMessage("\nRibbon-Button erzeugt für: " + _info.Name);
                     }
                 }
-                _ed.WriteMessage("\n-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+");
+                _ed?.WriteMessage("\n-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+-+");
                 Application.Idle -= _Application_Idle;
             }
             catch
