@@ -33,6 +33,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         ExtendedDataWorldXCoordinate = 1011,
         ExtendedDataReal = 1040,
         ExtendedDataInteger16 = 1070,
+        ExtendedDataInteger32 = 1071,
         XDataAsciiString = 1000,
         XDataRegAppName = 1001,
         XDataLayerName = 1003,

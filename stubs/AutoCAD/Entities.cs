@@ -163,6 +163,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public partial class MText : Entity
     {
         public string Contents { get; set; }
+        public string Text { get; }
         public bool BackgroundFill { get; set; }
     }
 

@@ -101,13 +101,13 @@ namespace AcObjectExtensions
 
             ResultBuffer rb = new ResultBuffer();
 
-            // Unlike the overload without a code, null entries are not skipped here and make
-            // GetType throw.
+            // As in the overload without a code, null entries are skipped.
             foreach (object _dat in _datas)
             {
                 // Ints are written with the given DXF code unchanged, because the XData flag is
                 // false and no 1000 offset is added.
-                rb.Add(GetTypedValue(_dat, false, _IntAsDxfCode));
+                if (_dat != null)
+                    rb.Add(GetTypedValue(_dat, false, _IntAsDxfCode));
             }
 
             xrecord.Data = rb;
@@ -138,7 +138,7 @@ namespace AcObjectExtensions
 
 
             if (type == typeof(int))
-                return new TypedValue((int)DxfCode.XDataInteger16, (int)_obj);
+                return new TypedValue((int)DxfCode.ExtendedDataInteger32, (int)_obj);
 
             // ObjectIds are stored as handle strings, which stay stable between sessions, unlike
             // the ObjectId itself.
@@ -315,8 +315,6 @@ namespace AcObjectExtensions
             this AttributeCollection _atts, Transaction _tr,
             bool _DeleteAttribute)
         {
-            // Any exception ends the loop silently, and only the texts created so far are
-            // returned.
             List<DBText> _er = new List<DBText>();
 
             try
@@ -357,6 +355,7 @@ namespace AcObjectExtensions
             }
             catch
             {
+                throw;
             }
             return _er;
         }
@@ -404,6 +403,7 @@ namespace AcObjectExtensions
             }
             catch
             {
+                throw;
             }
             return _er;
         }
@@ -732,11 +732,9 @@ namespace AcObjectExtensions
         internal static void dtRemoveFieldLinks(
             this AttributeCollection _atts, Transaction _tr)
         {
-            // The current texts are read before the field links are removed, then written back, so
-            // the shown values stay as plain text.
-            Dictionary<string, string> _dic =
-                _atts.dtGetAttributes(_tr);
-
+            // The current text of each attribute is read before its field link is removed, then
+            // written back to the same attribute, so the shown value stays as plain text (also with
+            // duplicate tags).
             foreach (ObjectId _AttId in _atts)
             {
 
@@ -744,13 +742,13 @@ namespace AcObjectExtensions
                     (AttributeReference)_tr.GetObject(_AttId, OpenMode.ForWrite))
                 {
                     if (_att.HasFields)
+                    {
+                        string _text = _att.TextString;
                         _att.RemoveField();
+                        _att.TextString = _text;
+                    }
                 }
             }
-
-            // Duplicate tags were suffixed by dtGetAttributes, so those extra entries match no
-            // attribute and are not written back.
-            _atts.dtSetAttributes(_tr, _dic);
         }
     }
 }

@@ -35,7 +35,6 @@ namespace AcObjectExtensions
                 Transaction _tr = db.TransactionManager.TopTransaction;
 
                 // ***************************************
-                using (_tr)
                 using (DBObject _DbO = _tr.GetObject(_oid, OpenMode.ForRead) as DBObject)
                 {
                     // ***************************************
@@ -81,7 +80,6 @@ namespace AcObjectExtensions
                 Transaction _tr = db.TransactionManager.TopTransaction;
 
                 // ***************************************
-                using (_tr)
                 using (DBObject _DbO = _tr.GetObject(_oid, OpenMode.ForWrite) as DBObject)
                 using (Xrecord _xRecord = MakeXRecord(_Datas))
                 {
@@ -115,7 +113,6 @@ namespace AcObjectExtensions
             Transaction _tr = db.TransactionManager.TopTransaction;
 
             // ***************************************
-            using (_tr)
             using (DBObject _DbO = _tr.GetObject(_oid, OpenMode.ForWrite) as DBObject)
             using (Xrecord _xRecord = MakeXRecord(_Datas))
             {
@@ -143,7 +140,6 @@ namespace AcObjectExtensions
             Transaction _tr = db.TransactionManager.TopTransaction;
 
             // ***************************************
-            using (_tr)
             using (DBObject _DbO = _tr.GetObject(_oid, OpenMode.ForWrite) as DBObject)
             using (Xrecord _xRecord = MakeXRecord(_Datas))
             {
@@ -217,7 +213,8 @@ namespace AcObjectExtensions
             ResultBuffer rb = new ResultBuffer();
             foreach (object _s in _datas)
             {
-                rb.Add(GetTypedValue(_s, false, _IntAsDxfCode));
+                if (_s != null)
+                    rb.Add(GetTypedValue(_s, false, _IntAsDxfCode));
             }
             rec.Data = rb;
             return rec;
@@ -240,7 +237,7 @@ namespace AcObjectExtensions
             }
             else if (_type == typeof(int))
             {
-                return new TypedValue((int)DxfCode.ExtendedDataInteger16, (int)_obj);
+                return new TypedValue((int)DxfCode.ExtendedDataInteger32, (int)_obj);
             }
             else if (_type == typeof(ObjectId))
             {
@@ -327,9 +324,9 @@ namespace AcObjectExtensions
         internal static string ObjectID2Handle(ObjectId _oID)
         {
             string _Handle = "";
-            using (Transaction _tr = _oID.Database.TransactionManager.TopTransaction)
+            Transaction _tr = _oID.Database.TransactionManager.TopTransaction;
             {
-                using (Entity _ent = (Entity)_tr.GetObject(_oID, OpenMode.ForRead))
+                using (DBObject _ent = _tr.GetObject(_oID, OpenMode.ForRead))
                 {
                     _Handle = _ent.Handle.ToString();
                 }

@@ -92,15 +92,14 @@ namespace AcObjectExtensions {
 		}
 
 		/// <summary>
-		/// Explodes a copy of each part, transforms it by the block transform, and appends it to
-		/// the space owning the reference.
+		/// Explodes a copy of each part (already in owner coordinates) and appends it to the space
+		/// owning the reference.
 		/// </summary>
 		internal static List<Entity> dtExplodeToOwnerSpace(this BlockReference _br, Transaction _tr, bool _EraseBlockReference) {
 			Database db = _br.Database;
 			ObjectId otrid = _br.OwnerId;
 			List<Entity> _return = new List<Entity>();
 			using (BlockTableRecord otr = (BlockTableRecord)_tr.GetObject(otrid, OpenMode.ForWrite)) {
-				Matrix3d bm = _br.BlockTransform;
 				Scale3d bs = _br.ScaleFactors;
 				if (!bs.IsProportional()) {
 					AcMain.ErrorHandler.PrintError(new Exception(_br.Name + " ungleichmäßig (" + bs.X.ToString("#0.###") + " " + bs.Y.ToString("#0.###") + " " + bs.Z.ToString("#0.###") + ") skaliert. Auflösen nicht möglich!"));
@@ -109,8 +108,6 @@ namespace AcObjectExtensions {
 					_br.Explode(exploded);
 					foreach (DBObject item in exploded) {
 						Entity ent = (Entity)item;
-						// Applies the reference's insertion transform to the exploded item.
-						ent.TransformBy(bm);
 						_BlockTableRecord.dtAppendEntity(otr, _tr, ent);
 						_return.Add(ent);
 					}

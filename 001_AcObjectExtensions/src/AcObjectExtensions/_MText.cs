@@ -23,8 +23,8 @@ namespace AcObjectExtensions
 		internal static string dtGetTextSting(this MText _mText, bool _IncludeLineBreak)
 		{
 			string qRet = "";
-			// Splits on the raw contents, so inline formatting codes stay in the text.
-			string qText = _mText.Contents.Replace("\r", "");
+			// Text gives the contents without formatting codes.
+			string qText = _mText.Text.Replace("\r", "");
 			string[] qTextArr = qText.Split('\n');
 			bool qFirstRunIsOver = true;
 			foreach (var item in qTextArr) {
@@ -44,9 +44,9 @@ namespace AcObjectExtensions
 		/// <param name="_IncludeBackground">entfernt auc den Hintergrund</param>
 		internal static void dtRemoveFormats(this MText _mText, bool _IncludeBackground)
 		{
-			// The background is removed whatever _IncludeBackground holds.
 			_mText.Contents = _mText.dtGetTextSting(true);
-			_mText.dtRemoveBackground();
+			if (_IncludeBackground)
+				_mText.dtRemoveBackground();
 		}
 
 		/// <summary>

@@ -188,8 +188,9 @@ namespace AcObjectExtensions
 					qBlkRecId = qEn.OwnerId;
 				}
 				// Pur den neuen Block erzeugen und Schreiben
-				Database qWblDb = _oids.dtWblock();
-				qWblDb.SaveAs(_nFileName, DwgVersion.Current);
+				using (Database qWblDb = _oids.dtWblock()) {
+					qWblDb.SaveAs(_nFileName, DwgVersion.Current);
+				}
 				if (_ReInsertAsXRef) {
 					string _Name = new System.IO.FileInfo(_nFileName).Name;
 					// ".dwg" rauskürzen
