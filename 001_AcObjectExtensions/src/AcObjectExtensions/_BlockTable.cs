@@ -204,12 +204,15 @@ namespace AcObjectExtensions {
 						// The record is added before entities so they get an owner in the
 						// database.
 						_return = bt.Add(btr);
+						_tr.AddNewlyCreatedDBObject(btr, true);
+						// A failing entity throws to the caller, whose transaction then drops the
+						// whole block instead of keeping it incomplete.
 						foreach (Entity ent in _ToAddEntities) {
-							try {
-								ent.TransformBy(worldToPlane);
-								_BlockTableRecord.dtAppendEntity(btr, _tr, ent);
-								ent.Close();
-							} catch { }
+							ent.TransformBy(worldToPlane);
+							if (_BlockTableRecord.dtAppendEntity(btr, _tr, ent) == ObjectId.Null) {
+								throw new System.Exception("Objekt konnte dem Block \"" + _BlockName + "\" nicht hinzugefügt werden!");
+							}
+							ent.Close();
 						}
 					}
 				}

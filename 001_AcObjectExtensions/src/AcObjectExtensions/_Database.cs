@@ -554,7 +554,8 @@ namespace AcObjectExtensions
         internal static List<string> dtGetAllDimensionBlockNames(this Database _db, Transaction _tr)
         {
             // Names are upper-cased and de-duplicated, so a block shared by several dimensions
-            // appears once.
+            // appears once. DimBlockId is the dimension's own graphics block; BlockName would be
+            // the owning space.
             List<string> _Btrs = new List<string>();
             List<Type> _Types = new List<Type>();
             _Types.Add(typeof(Dimension));
@@ -562,9 +563,10 @@ namespace AcObjectExtensions
             {
                 using (Dimension _Dim = _tr.GetObject(_objId, OpenMode.ForRead) as Dimension)
                 {
-                    if (!_Btrs.Contains(_Dim.BlockName.ToUpper()))
+                    string _DimBlockName = ((BlockTableRecord)_tr.GetObject(_Dim.DimBlockId, OpenMode.ForRead)).Name.ToUpper();
+                    if (!_Btrs.Contains(_DimBlockName))
                     {
-                        _Btrs.Add(_Dim.BlockName.ToUpper());
+                        _Btrs.Add(_DimBlockName);
                     }
                 }
             }
@@ -582,15 +584,15 @@ namespace AcObjectExtensions
             ObjectIdCollection _Btrs = new ObjectIdCollection();
             List<Type> _Types = new List<Type>();
             _Types.Add(typeof(Dimension));
-            // Dimension.BlockId is the id of the owning block, not of the dimension's own graphics
-            // block. The result therefore lists spaces and blocks that contain dimensions.
+            // Dimension.DimBlockId is the dimension's own graphics block; BlockId would be the
+            // owning space or block.
             foreach (ObjectId _objId in _db.dtGetAllObjectIds(_tr, _Types, new List<string>()))
             {
                 using (Dimension _Dim = _tr.GetObject(_objId, OpenMode.ForRead) as Dimension)
                 {
-                    if (!_Btrs.Contains(_Dim.BlockId))
+                    if (!_Btrs.Contains(_Dim.DimBlockId))
                     {
-                        _Btrs.Add(_Dim.BlockId);
+                        _Btrs.Add(_Dim.DimBlockId);
                     }
                 }
             }
@@ -723,10 +725,10 @@ namespace AcObjectExtensions
                     using (BlockTableRecord _neubtr = new BlockTableRecord())
                     {
                         _neubtr.Name = _BlockName;
-                        // The new record is added to the table but not passed to
-                        // AddNewlyCreatedDBObject. The using block disposes the wrapper at its
-                        // end.
+                        // The new record is registered with the transaction, so an abort rolls it
+                        // back.
                         result = _neubt.Add(_neubtr);
+                        _tr.AddNewlyCreatedDBObject(_neubtr, true);
                     }
                 }
             }
@@ -757,20 +759,20 @@ namespace AcObjectExtensions
                     // The record must be in the block table before entities are appended, so they
                     // get an owner in this database.
                     result = _neubt.Add(_neubtr);
+                    _tr.AddNewlyCreatedDBObject(_neubtr, true);
                     for (int i = 0; i < _ToAddEntities.Count; i++)
                     {
                         // The using disposes each passed entity after it is appended, so callers
                         // must not use their entity objects after this call.
                         using (Entity item = _ToAddEntities[i] as Entity)
                         {
-                            // An entity that cannot be transformed or appended is skipped without
-                            // notice, and the block is created with the rest.
-                            try
+                            // An entity that cannot be transformed or appended throws to the
+                            // caller, whose transaction then drops the whole block.
+                            item.TransformBy(_ucs2wcs);
+                            if (_BlockTableRecord.dtAppendEntity(_neubtr, _tr, item) == ObjectId.Null)
                             {
-                                item.TransformBy(_ucs2wcs);
-                                _BlockTableRecord.dtAppendEntity(_neubtr, _tr, item);
+                                throw new Exception("Objekt konnte dem Block \"" + _BlockName + "\" nicht hinzugefügt werden!");
                             }
-                            catch { }
                         }
                     }
                 }
@@ -796,6 +798,7 @@ namespace AcObjectExtensions
                     // its star would produce "**" and a different name.
                     _neubtr.Name = "*" + _KennBuchstabe;
                     result = _neubt.Add(_neubtr);
+                    _tr.AddNewlyCreatedDBObject(_neubtr, true);
                 }
             }
             return result;
@@ -818,22 +821,20 @@ namespace AcObjectExtensions
                 using (BlockTableRecord _neubtr = new BlockTableRecord())
                 {
                     // As in dtAddNamedBlock: the anonymous name is set, the base point is moved to
-                    // the origin, and failing entities are dropped silently.
+                    // the origin, and a failing entity throws to the caller.
                     _neubtr.Name = "*" + _KennBuchstabe;
                     Plane _plane = new Plane(_BasePoint, Vector3d.ZAxis);
                     Matrix3d _ucs2wcs = Matrix3d.WorldToPlane(_plane);
                     result = _neubt.Add(_neubtr);
+                    _tr.AddNewlyCreatedDBObject(_neubtr, true);
                     for (int i = 0; i < _ToAddEntities.Count; i++)
                     {
                         using (Entity item = _ToAddEntities[i] as Entity)
                         {
-                            try
+                            item.TransformBy(_ucs2wcs);
+                            if (_BlockTableRecord.dtAppendEntity(_neubtr, _tr, item) == ObjectId.Null)
                             {
-                                item.TransformBy(_ucs2wcs);
-                                _BlockTableRecord.dtAppendEntity(_neubtr, _tr, item);
-                            }
-                            catch
-                            {
+                                throw new Exception("Objekt konnte dem Block \"" + _neubtr.Name + "\" nicht hinzugefügt werden!");
                             }
                         }
                     }
@@ -1088,9 +1089,10 @@ namespace AcObjectExtensions
             // "Arial". The lookup uses the stripped name.
             _Name = _Name.Replace("'", "");
             _font = _font.Replace("'", "");
-            // _AddIfNotExist is not read. A missing style is always created.
+            // A missing style is created only when _AddIfNotExist is true; otherwise Null is
+            // returned.
             ObjectId _id = (ObjectId)_db.dtGetTableRecord(_tr, "STYLE", _Name, false);
-            if (_id != ObjectId.Null)
+            if (_id != ObjectId.Null || !_AddIfNotExist)
             {
                 return _id;
             }
@@ -1202,30 +1204,36 @@ namespace AcObjectExtensions
             try
             {
                 // The side database starts empty (buildDefaultDrawing false) and has no document,
-                // so it can be read and saved without opening in the editor.
-                Database _targetDb = new Database(false, false);
-                // ReadWrite sharing is used because the same file is saved back to below.
-                _targetDb.ReadDwgFile(_TargetFileName, System.IO.FileShare.ReadWrite, true, "");
-                using (Transaction tr = _targetDb.TransactionManager.StartTransaction())
+                // so it can be read and saved without opening in the editor. The using disposes it
+                // also when reading, importing or saving throws.
+                using (Database _targetDb = new Database(false, false))
                 {
-                    // The import runs against the target database, with this database as source. A
-                    // single-name list means only that block and the objects it needs are cloned.
-                    _re = _targetDb.dtImportBlocks(tr, _db, new List<string>() { _BlockNameForExport });
-                    tr.Commit();
+                    // ReadWrite sharing is used because the same file is saved back to below.
+                    _targetDb.ReadDwgFile(_TargetFileName, System.IO.FileShare.ReadWrite, true, "");
+                    // CloseInput(true) reads the whole file into memory and releases it, so that
+                    // SaveAs below can write onto the same file.
+                    _targetDb.CloseInput(true);
+                    using (Transaction tr = _targetDb.TransactionManager.StartTransaction())
+                    {
+                        // The import runs against the target database, with this database as
+                        // source. A single-name list means only that block and the objects it
+                        // needs are cloned.
+                        _re = _targetDb.dtImportBlocks(tr, _db, new List<string>() { _BlockNameForExport });
+                        tr.Commit();
+                    }
+                    if (_re)
+                    {
+                        // The file is saved only when at least one block was cloned. Otherwise
+                        // it is left untouched.
+                        _targetDb.SaveAs(_TargetFileName, DwgVersion.Current);
+                    }
                 }
-                if (_re)
-                {
-                    // The file is saved only when at least one block was cloned. Otherwise it is
-                    // left untouched.
-                    _targetDb.SaveAs(_TargetFileName, DwgVersion.Current);
-                }
-                // CloseInput(true) reads the whole file into memory and releases it. Any failure
-                // in this method goes to the empty catch, and the result stays false.
-                _targetDb.CloseInput(true);
-                _targetDb.Dispose();
             }
             catch
             {
+                // Any failure in this method returns false, also when the block was already
+                // cloned but the save failed.
+                _re = false;
             }
             return _re;
         }
@@ -1278,13 +1286,14 @@ namespace AcObjectExtensions
             bool _re = false;
             if (!File.Exists(_SourceFileName)) return false;
             // Passing an empty name list means every ordinary block of the source is imported.
-            Database _sourceDb = new Database(false, false);
-            _sourceDb.ReadDwgFile(_SourceFileName, System.IO.FileShare.Read, true, "");
-            _re = _db.dtImportBlocks(_tr, _sourceDb, new List<string>());
-            // CloseInput releases the file before Dispose. An exception thrown during reading or
-            // importing skips both.
-            _sourceDb.CloseInput(true);
-            _sourceDb.Dispose();
+            // The using disposes the source also when reading or importing throws.
+            using (Database _sourceDb = new Database(false, false))
+            {
+                _sourceDb.ReadDwgFile(_SourceFileName, System.IO.FileShare.Read, true, "");
+                _re = _db.dtImportBlocks(_tr, _sourceDb, new List<string>());
+                // CloseInput releases the file before Dispose.
+                _sourceDb.CloseInput(true);
+            }
             return _re;
         }
 
@@ -1393,12 +1402,14 @@ namespace AcObjectExtensions
             bool _re = false;
             if (!System.IO.File.Exists(_SourceFileName)) return false;
             // Unlike block import this source is built with default content (buildDefaultDrawing
-            // true) before ReadDwgFile replaces it.
-            Database _sourceDb = new Database(true, true);
-            _sourceDb.ReadDwgFile(_SourceFileName, System.IO.FileShare.Read, true, "");
-            _re = _db.dtImportSymbols(_sourceDb, _SymTableClassName, _SymbolNamesForImport);
-            _sourceDb.CloseInput(true);
-            _sourceDb.Dispose();
+            // true) before ReadDwgFile replaces it. The using disposes it also when reading or
+            // importing throws.
+            using (Database _sourceDb = new Database(true, true))
+            {
+                _sourceDb.ReadDwgFile(_SourceFileName, System.IO.FileShare.Read, true, "");
+                _re = _db.dtImportSymbols(_sourceDb, _SymTableClassName, _SymbolNamesForImport);
+                _sourceDb.CloseInput(true);
+            }
             return _re;
         }
 
@@ -3328,6 +3339,8 @@ namespace AcObjectExtensions
                         }
                         catch
                         {
+                            // Nicht gebunden: der Name wird nicht zurückgegeben.
+                            _Xrefnamen.RemoveAt(_Xrefnamen.Count - 1);
                         }
                     }
                     _tr.Commit();
@@ -3842,7 +3855,6 @@ namespace AcObjectExtensions
                                     else
                                     {
                                         // alle mit "*" endenden als Prefix einsetzen
-                                        bool _stern = false;
                                         foreach (string _attr in _Attributes)
                                         {
                                             // Substring(0, Length-1) throws for an empty entry.
@@ -3850,20 +3862,11 @@ namespace AcObjectExtensions
                                             if ((_attr.EndsWith("*"))
                                                 && (((AttributeDefinition)_ent).Tag.ToUpper().StartsWith(_tempattr.ToUpper())))
                                             {
-                                                // A wildcard hit marks the concrete tag, adding a
-                                                // new key if needed. The tag is also appended to
-                                                // _Attributes, so the caller's list grows and later
-                                                // blocks must have that tag too.
-                                                _attrnames[((AttributeDefinition)_ent).Tag.ToUpper()] = true;
-                                                _stern = true;
+                                                // A wildcard hit marks the wildcard entry itself
+                                                // for this block only; the caller's list stays
+                                                // unchanged.
+                                                _attrnames[_attr.ToUpper()] = true;
                                                 break;
-                                            }
-                                        }
-                                        if (_stern)
-                                        {
-                                            if (!_Attributes.Contains(((AttributeDefinition)_ent).Tag))
-                                            {
-                                                _Attributes.Add(((AttributeDefinition)_ent).Tag);
                                             }
                                         }
                                     }
@@ -3873,18 +3876,15 @@ namespace AcObjectExtensions
                         bool _HasAll = true;
                         foreach (string _attr in _Attributes)
                         {
-                            // Wildcard entries are never required themselves. Only the concrete
-                            // tags they matched are, once recorded.
-                            if (!_attr.EndsWith("*"))
+                            // A wildcard entry is met by a tag with its prefix that is not
+                            // itself listed by exact name.
+                            if (!(_attrnames[_attr.ToUpper()]))
                             {
-                                if (!(_attrnames[_attr.ToUpper()]))
-                                {
-                                    _HasAll = false;
-                                }
-                                // Flags are reset after each block so the next block is judged on
-                                // its own.
-                                _attrnames[_attr.ToUpper()] = false;
+                                _HasAll = false;
                             }
+                            // Flags are reset after each block so the next block is judged on its
+                            // own.
+                            _attrnames[_attr.ToUpper()] = false;
                         }
                         if (_HasAll)
                         {

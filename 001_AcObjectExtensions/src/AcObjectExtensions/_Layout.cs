@@ -87,10 +87,11 @@ namespace AcObjectExtensions
 			IdMapping imap = new IdMapping();
 			imap.DestinationDatabase = qTempDB;
 			try {
-				// The layout goes first into an empty side database so it can be renamed there
-				// without clashing with the source name. Clone errors are swallowed, and then the
-				// lookup below fails with a missing key.
-				qTempDB.WblockCloneObjects(qobCol, qTempDB.LayoutDictionaryId, imap, DuplicateRecordCloning.Ignore, false);
+				// The layout goes first into a side database so it can be renamed there without
+				// clashing with the source name. Replace puts the clone in place of a default
+				// layout of the same name (e.g. "Layout1"). Clone errors are swallowed, and then
+				// the lookup below fails with a missing key.
+				qTempDB.WblockCloneObjects(qobCol, qTempDB.LayoutDictionaryId, imap, DuplicateRecordCloning.Replace, false);
 			} catch {
 			}
 			//jetzt das neue umbenennen
