@@ -45,8 +45,7 @@ namespace AcObjectExtensions
             using (Autodesk.AutoCAD.DatabaseServices.Filters.SpatialFilter _spFil =
                 new Autodesk.AutoCAD.DatabaseServices.Filters.SpatialFilter())
             {
-                // The filter is created here without its Definition being assigned, and the
-                // coordinate arrays and filter definition built above are not passed on.
+                _spFil.Definition = _spFilDef;
                 _inside = _ent.dtIsInside(_tr, _PolygonPoints, _spFil);
             }
 
@@ -183,7 +182,9 @@ namespace AcObjectExtensions
                     }
                     catch
                     {
-                        // Memory-Object not opened for write for some reason.
+                        // If the clone or split fails, the whole curve goes unsplit into the
+                        // outside list.
+                        _EntitiesAussen.Add(_ent);
                     }
                 }
                 else if (_entType == typeof(Autodesk.AutoCAD.DatabaseServices.DBText))
@@ -221,19 +222,23 @@ namespace AcObjectExtensions
                                     {
                                         using (Region _Region_Result = (Region)_Region_Polyline.Clone())
                                         {
-                                            // The polygon region intersected with the hatch region
-                                            // gives the hatch area inside the boundary. The
-                                            // resulting loops are still added to _Hatch_New, which
-                                            // then goes to the outside list.
-                                            _Region_Result.BooleanOperation(BooleanOperationType.BoolIntersect, _Region_Hatch_Original);
-                                            _Objects = _Region_Result.dtConvertToPolylines();
+                                            // The hatch region minus the polygon region gives the
+                                            // hatch area outside the boundary; the polygon clone is
+                                            // used up by the operation. _Hatch_New loses its own
+                                            // loops and gets those of that area.
+                                            _Region_Hatch_Original.BooleanOperation(BooleanOperationType.BoolSubtract, _Region_Result);
+                                            _Objects = _Region_Hatch_Original.dtConvertToPolylines();
+                                            while (_Hatch_New.NumberOfLoops > 0)
+                                            {
+                                                _Hatch_New.RemoveLoopAt(_Hatch_New.NumberOfLoops - 1);
+                                            }
                                             foreach (DBObject _Object in _Objects)
                                             {
                                                 ObjectIdCollection _Objects_IDs = new ObjectIdCollection();
                                                 _OwnerSpace.dtAppendEntity(_tr, (Entity)_Object);
                                                 _Objects_IDs.Add(_Object.ObjectId);
                                                 // Each polyline becomes its own Outermost loop, so
-                                                // separate pieces of the intersection each form
+                                                // separate pieces of the outside area each form
                                                 // their own filled island.
                                                 _Hatch_New.AppendLoop(HatchLoopTypes.Outermost, _Objects_IDs);
                                             }
@@ -310,11 +315,9 @@ namespace AcObjectExtensions
                                 {
                                     for (int _OI = 0; _OI < _Objects.Count; _OI++)
                                     {
-                                        // The outside boundary polylines are only disposed here,
-                                        // not erased, so they stay in the owner space. The
-                                        // overload below erases them.
                                         using (DBObject _O = _Objects[_OI])
                                         {
+                                            _O.Erase(true);
                                         }
                                     }
                                 }
@@ -328,11 +331,11 @@ namespace AcObjectExtensions
                     Point3d point1_new = _Extent.MinPoint;
                     Point3d point2_new = _Extent.MaxPoint;
 
-                    Line _Line = new Line(point1_new, point2_new);
+                    using Line _Line = new Line(point1_new, point2_new);
                     // Midpoint of the extents diagonal, e.g. min (0,0) and max (10,4) give (5,2).
                     // The entity is classed by this single point.
                     Point3d point_mid = point1_new.Add(point1_new.GetVectorTo(point2_new).MultiplyBy(0.5));
-                    DBPoint _Point_Mid = new DBPoint(point_mid);
+                    using DBPoint _Point_Mid = new DBPoint(point_mid);
                     Extents3d _Extent_New = new Extents3d(point_mid, point_mid);
 
                     if (point_mid.dtIsInside(_PolygonPoints))
@@ -378,7 +381,7 @@ namespace AcObjectExtensions
             foreach (Point3d _P3d in _PolygonPoints)
                 _Bulges.Add(0);
 
-            Polyline2d _Polyline2d = new Polyline2d(Poly2dType.SimplePoly, _PolygonPoints, 0, true, 0, 0, _Bulges);
+            using Polyline2d _Polyline2d = new Polyline2d(Poly2dType.SimplePoly, _PolygonPoints, 0, true, 0, 0, _Bulges);
             Point2dCollection _ptcol = _PointCollection.dtToPoint2dCollection(_PolygonPoints);
             double[] X = new double[_PolygonPoints.Count];
             double[] Y = new double[_PolygonPoints.Count];
@@ -388,11 +391,11 @@ namespace AcObjectExtensions
                 new Autodesk.AutoCAD.DatabaseServices.Filters.SpatialFilterDefinition(_ptcol,
                 new Autodesk.AutoCAD.Geometry.Vector3d(0, 0, 1), 0, 0, 0, true);
 
-            Autodesk.AutoCAD.DatabaseServices.Filters.SpatialFilter _spFil =
+            using Autodesk.AutoCAD.DatabaseServices.Filters.SpatialFilter _spFil =
                 new Autodesk.AutoCAD.DatabaseServices.Filters.SpatialFilter();
 
-            // Unlike the simple dtIsInside overload, this one assigns the definition, so the clip
-            // volume is the polygon with no front or back clip.
+            // With the definition assigned, the clip volume is the polygon with no front or back
+            // clip.
             _spFil.Definition = _spFilDef;
 
             Extents3d _Extents = new Extents3d();
@@ -443,10 +446,7 @@ namespace AcObjectExtensions
                         // is left alone, and only its split pieces are returned.
                         if (_ent.OwnerId != ObjectId.Null)
                         {
-                            using (_ent)
-                            {
-                                _ent.Erase(true);
-                            }
+                            _ent.Erase(true);
                         }
                         foreach (Entity _entNew in _Curves)
                         {
@@ -477,7 +477,10 @@ namespace AcObjectExtensions
                     }
                     catch
                     {
-                        // Memory-Object not opened for write for some reason.
+                        // If a step fails, an already erased source curve is restored and goes
+                        // unsplit into the outside list.
+                        if (_ent.IsErased) _ent.Erase(false);
+                        _EntitiesAussen.Add(_ent);
                     }
                 }
                 else if (_entType == typeof(Autodesk.AutoCAD.DatabaseServices.DBText))
@@ -507,8 +510,12 @@ namespace AcObjectExtensions
                                     {
                                         using (Region _Region_Result = (Region)_Region_Polyline.Clone())
                                         {
-                                            _Region_Result.BooleanOperation(BooleanOperationType.BoolIntersect, _Region_Hatch_Original);
-                                            _Objects = _Region_Result.dtConvertToPolylines();
+                                            _Region_Hatch_Original.BooleanOperation(BooleanOperationType.BoolSubtract, _Region_Result);
+                                            _Objects = _Region_Hatch_Original.dtConvertToPolylines();
+                                            while (_Hatch_New.NumberOfLoops > 0)
+                                            {
+                                                _Hatch_New.RemoveLoopAt(_Hatch_New.NumberOfLoops - 1);
+                                            }
                                             foreach (DBObject _Object in _Objects)
                                             {
                                                 ObjectIdCollection _Objects_IDs = new ObjectIdCollection();
@@ -590,9 +597,9 @@ namespace AcObjectExtensions
                     Point3d point1_new = _Extent.MinPoint;
                     Point3d point2_new = _Extent.MaxPoint;
 
-                    Line _Line = new Line(point1_new, point2_new);
+                    using Line _Line = new Line(point1_new, point2_new);
                     Point3d point_mid = point1_new.Add(point1_new.GetVectorTo(point2_new).MultiplyBy(0.5));
-                    DBPoint _Point_Mid = new DBPoint(point_mid);
+                    using DBPoint _Point_Mid = new DBPoint(point_mid);
                     Extents3d _Extent_New = new Extents3d(point_mid, point_mid);
 
                     if (point_mid.dtIsInside(_PolygonPoints))
@@ -866,9 +873,7 @@ namespace AcObjectExtensions
                         _BlockReference_New.LayerId = _br1.LayerId;
                         _BlockReference_New.LinetypeId = _br1.LinetypeId;
                         _BlockReference_New.LineWeight = _br1.LineWeight;
-                        // Only the X scale is used, for all three axes, so non-uniform scaling of
-                        // the source is not kept.
-                        _BlockReference_New.ScaleFactors = new Scale3d(_br1.ScaleFactors.X);
+                        _BlockReference_New.ScaleFactors = _br1.ScaleFactors;
 
                         // The reference has to be in the database before dynamic properties and
                         // attributes can be set on it.
