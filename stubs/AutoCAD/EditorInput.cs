@@ -251,6 +251,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public bool AllowNegative { get; set; }
         public bool AllowZero { get; set; }
         public double DefaultValue { get; set; }
+        public bool UseDefaultValue { get; set; }
     }
 
     public partial class PromptIntegerOptions : PromptOptions
@@ -260,6 +261,7 @@ namespace Autodesk.AutoCAD.EditorInput
         public bool AllowNegative { get; set; }
         public bool AllowZero { get; set; }
         public int DefaultValue { get; set; }
+        public bool UseDefaultValue { get; set; }
     }
 
     public partial class PromptResult

@@ -165,7 +165,7 @@ namespace AcObjectExtensions
                             }
 
                             // append the blockreference into curspace
-                            currentSpace.dtAppendEntity(_tr, blockReference);
+                            objectId = currentSpace.dtAppendEntity(_tr, blockReference);
                             // blockReference is already inside the outer using, so it is disposed
                             // twice. The attributes must be created after the append, because
                             // attribute references need a reference that is already in the
@@ -191,6 +191,9 @@ namespace AcObjectExtensions
                 }
                 catch
                 {
+                    // Eine bereits angehängte Referenz wird wieder gelöscht, damit kein halber Block bleibt.
+                    if (!objectId.IsNull) _tr.GetObject(objectId, OpenMode.ForWrite).Erase();
+                    objectId = ObjectId.Null;
                 }
             }
 
@@ -622,10 +625,11 @@ namespace AcObjectExtensions
         internal static ObjectId dtCloneBlockTableRecord(this BlockTableRecord _btr, Transaction _tr, string _Name)
         {
             // wblock the block to a new database
-            Database _smalldb = _btr.Database.Wblock(_btr.Id);
-
-            //insert the new block from new database into current database
-            return _btr.Database.Insert(_Name, _smalldb, false);
+            using (Database _smalldb = _btr.Database.Wblock(_btr.Id))
+            {
+                //insert the new block from new database into current database
+                return _btr.Database.Insert(_Name, _smalldb, false);
+            }
         }
 
         /// <summary>
@@ -730,14 +734,15 @@ namespace AcObjectExtensions
 
 
             byte[] _Out = null;
-            // The temp file is only read back and deleted after a successful save. If the save
-            // fails, the file made by GetTempFileName stays on disk and the method returns null.
+            // The temp file is only read back after a successful save. If the save fails, the
+            // file made by GetTempFileName is deleted and the method returns null.
             if (_saved == true)
             {
                 FileInfo _fi = new FileInfo(_TempFile);
                 _Out = _fi.dtToBlob();
                 File.Delete(_TempFile);
             }
+            else File.Delete(_TempFile);
             return _Out;
         }
 
@@ -1013,7 +1018,7 @@ namespace AcObjectExtensions
             if (!_SpaceIdsScan.Contains(_BlockModelspace)) _SpaceIdsScan.Add(_BlockModelspace);
 
             //alle Blockreferenten in der Zeichnung stehen in dieser Liste
-            ObjectIdCollection _BRefIds0 = _btr.GetBlockReferenceIds(true, false);
+            ObjectIdCollection _BRefIds0 = _btr.dtGetBlockreferencies(_tr, _IncludeDynamicReferencies);
 
             foreach (var _SpaceId in _SpaceIdsScan)
             {

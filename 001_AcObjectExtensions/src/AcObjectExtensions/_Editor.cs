@@ -315,6 +315,7 @@ namespace AcObjectExtensions
             // The default is what Enter returns. With _AllowZero or _AllowNegative false, a
             // default of zero or below is rejected by the options.
             pDoubelOpt.DefaultValue = _default;
+            pDoubelOpt.UseDefaultValue = true;
             return _ed.GetDouble(pDoubelOpt);
         }
 
@@ -337,6 +338,7 @@ namespace AcObjectExtensions
             // Same rule as the double prompt: the default must satisfy the zero and negative
             // limits.
             pIntOpt.DefaultValue = _default;
+            pIntOpt.UseDefaultValue = true;
             return _ed.GetInteger(pIntOpt);
         }
 
@@ -361,13 +363,14 @@ namespace AcObjectExtensions
                     // The database is created without a document and opened read-only with
                     // exclusive sharing. The caller owns it and must dispose it.
                     odb = new Database(false, true);
-                    // Any read failure is swallowed, but odb is already created, so a non-null
-                    // partly read Database can still be returned. Null comes back only when the
-                    // file does not exist.
+                    // A read failure disposes the partly read Database and gives null, as a
+                    // missing file does.
                     odb.ReadDwgFile(_FullFileName, FileShare.None, true, "");
                 }
                 catch
                 {
+                    odb?.Dispose();
+                    odb = null;
                 }
             }
             return odb;
@@ -603,44 +606,48 @@ namespace AcObjectExtensions
         internal static string dtShowPreviewDialog(this Editor _ed, string _title, List<string> _paths)
         {
             string _strResult = null;
-            DefaultDialog dlg = new DefaultDialog(_title, _paths);
-
-            // This dialog is not disposed here, unlike the other dialog helpers.
-            if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
+            using (DefaultDialog dlg = new DefaultDialog(_title, _paths))
             {
-                // The cast fails if ResultValue is a non-string object.
-                _strResult = (string)dlg.ResultValue;
+                if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
+                {
+                    // The cast fails if ResultValue is a non-string object.
+                    _strResult = (string)dlg.ResultValue;
+                }
             }
             return _strResult;
         }
 
         internal static object dtCombolist(this Editor _ed, string _title, string _prompt, List<object> _valuelist, string _default)
         {
-            DefaultDialog dlg = new DefaultDialog(_title, _prompt, _valuelist, _default);
-            if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
+            using (DefaultDialog dlg = new DefaultDialog(_title, _prompt, _valuelist, _default))
             {
-                return dlg.ResultValue;
-            }
-            else
-            {
-                // Cancel returns the default string rather than null, so callers cannot tell
-                // cancel from choosing the default.
-                return _default;
+                if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
+                {
+                    return dlg.ResultValue;
+                }
+                else
+                {
+                    // Cancel returns the default string rather than null, so callers cannot tell
+                    // cancel from choosing the default.
+                    return _default;
+                }
             }
         }
 
         internal static Dictionary<string,object> dtProplist(this Editor _ed, string _title, string _prompt, Dictionary<string,object> _keyvaluelist)
         {
-            DefaultDialog dlg = new DefaultDialog(_title, _prompt, _keyvaluelist);
-            if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
+            using (DefaultDialog dlg = new DefaultDialog(_title, _prompt, _keyvaluelist))
             {
-                return dlg.ResultDic;
-            }
-            else
-            {
-                // Cancel returns the same dictionary instance that was passed in, unchanged by
-                // this method.
-                return _keyvaluelist;
+                if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
+                {
+                    return dlg.ResultDic;
+                }
+                else
+                {
+                    // Cancel returns the same dictionary instance that was passed in, unchanged by
+                    // this method.
+                    return _keyvaluelist;
+                }
             }
         }
 

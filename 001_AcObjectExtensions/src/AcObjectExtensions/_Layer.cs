@@ -223,18 +223,18 @@ namespace AcObjectExtensions
                                 using (LayerTableRecord ltr = new LayerTableRecord())
                                 {
                                     ltr.Name = layer_name;
-                                    ltr.Color = COD.Color.FromColorIndex(COD.ColorMethod.None, (short)layer_color);
+                                    ltr.Color = COD.Color.FromColorIndex(COD.ColorMethod.ByAci, (short)layer_color);
                                     try
                                     {
                                         lt.UpgradeOpen();
                                         lt.Add(ltr);
+                                        ok = true;
                                     }
                                     catch (System.Exception) { }
                                 }
                             }
                             tr.Commit();
                         }
-                        ok = true;
                     }
                 }
             }
@@ -696,7 +696,7 @@ namespace AcObjectExtensions
                                     try
                                     {
                                         ltr.Name = layer_name;
-                                        ltr.Color = COD.Color.FromColorIndex(COD.ColorMethod.None, (short)layer_color);
+                                        ltr.Color = COD.Color.FromColorIndex(COD.ColorMethod.ByAci, (short)layer_color);
                                         try
                                         {
                                             lt.UpgradeOpen();

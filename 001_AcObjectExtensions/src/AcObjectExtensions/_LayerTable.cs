@@ -220,6 +220,7 @@ namespace AcObjectExtensions
           if (_FoundedFilter.GetType() == typeof(LayerFilter))
           {
             _FoundedFilter.FilterExpression = "NAME==\"" + _NameFilterString + "\"";
+            _db.LayerFilters = _lftree;
             return _FoundedFilter;
           }
           else return null;
@@ -464,8 +465,8 @@ namespace AcObjectExtensions
       // that has children is kept.
       if (_DeleteIfHasNestedFilters == true)
       {
-        // Removing from NestedFilters while iterating it via the recursive call.
-        foreach (LayerFilter _LF in _lf.NestedFilters)
+        // A copy is iterated, since the recursive call removes children from NestedFilters.
+        foreach (LayerFilter _LF in _lf.NestedFilters.Cast<LayerFilter>().ToList())
         {
           dtLayerFilterDelete(_LF, _DeleteIfHasNestedFilters);
         }
