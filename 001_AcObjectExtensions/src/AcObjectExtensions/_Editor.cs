@@ -606,48 +606,43 @@ namespace AcObjectExtensions
         internal static string dtShowPreviewDialog(this Editor _ed, string _title, List<string> _paths)
         {
             string _strResult = null;
-            using (DefaultDialog dlg = new DefaultDialog(_title, _paths))
+            using DefaultDialog dlg = new DefaultDialog(_title, _paths);
+
+            if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
             {
-                if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
-                {
-                    // The cast fails if ResultValue is a non-string object.
-                    _strResult = (string)dlg.ResultValue;
-                }
+                // The cast fails if ResultValue is a non-string object.
+                _strResult = (string)dlg.ResultValue;
             }
             return _strResult;
         }
 
         internal static object dtCombolist(this Editor _ed, string _title, string _prompt, List<object> _valuelist, string _default)
         {
-            using (DefaultDialog dlg = new DefaultDialog(_title, _prompt, _valuelist, _default))
+            using DefaultDialog dlg = new DefaultDialog(_title, _prompt, _valuelist, _default);
+            if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
             {
-                if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
-                {
-                    return dlg.ResultValue;
-                }
-                else
-                {
-                    // Cancel returns the default string rather than null, so callers cannot tell
-                    // cancel from choosing the default.
-                    return _default;
-                }
+                return dlg.ResultValue;
+            }
+            else
+            {
+                // Cancel returns the default string rather than null, so callers cannot tell
+                // cancel from choosing the default.
+                return _default;
             }
         }
 
         internal static Dictionary<string,object> dtProplist(this Editor _ed, string _title, string _prompt, Dictionary<string,object> _keyvaluelist)
         {
-            using (DefaultDialog dlg = new DefaultDialog(_title, _prompt, _keyvaluelist))
+            using DefaultDialog dlg = new DefaultDialog(_title, _prompt, _keyvaluelist);
+            if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
             {
-                if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
-                {
-                    return dlg.ResultDic;
-                }
-                else
-                {
-                    // Cancel returns the same dictionary instance that was passed in, unchanged by
-                    // this method.
-                    return _keyvaluelist;
-                }
+                return dlg.ResultDic;
+            }
+            else
+            {
+                // Cancel returns the same dictionary instance that was passed in, unchanged by
+                // this method.
+                return _keyvaluelist;
             }
         }
 
