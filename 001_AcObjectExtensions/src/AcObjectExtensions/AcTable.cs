@@ -36,7 +36,7 @@ namespace AcObjectExtensions
         public const string Layer = "LAYER";
         public const string Block = "BLOCK";
         public const string Style = "STYLE";
-        public const string LTyp = "LTYPE";
+        public const string LTyp = "LTYP";
         public const string Appid = "APPID";
         public const string DimStyle = "DIMSTYLE";
         public const string ViewPort = "VIEWPORT";
