@@ -325,11 +325,9 @@ namespace AcObjectExtensions
         {
             string _Handle = "";
             Transaction _tr = _oID.Database.TransactionManager.TopTransaction;
+            using (DBObject _ent = _tr.GetObject(_oID, OpenMode.ForRead))
             {
-                using (DBObject _ent = _tr.GetObject(_oID, OpenMode.ForRead))
-                {
-                    _Handle = _ent.Handle.ToString();
-                }
+                _Handle = _ent.Handle.ToString();
             }
             return _Handle;
         }

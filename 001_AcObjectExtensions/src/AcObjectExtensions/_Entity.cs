@@ -228,10 +228,7 @@ namespace AcObjectExtensions
                                             // loops and gets those of that area.
                                             _Region_Hatch_Original.BooleanOperation(BooleanOperationType.BoolSubtract, _Region_Result);
                                             _Objects = _Region_Hatch_Original.dtConvertToPolylines();
-                                            while (_Hatch_New.NumberOfLoops > 0)
-                                            {
-                                                _Hatch_New.RemoveLoopAt(_Hatch_New.NumberOfLoops - 1);
-                                            }
+                                            _Hatch_New.dtRemoveLoops();
                                             foreach (DBObject _Object in _Objects)
                                             {
                                                 ObjectIdCollection _Objects_IDs = new ObjectIdCollection();
@@ -266,13 +263,7 @@ namespace AcObjectExtensions
                                                 DBObjectCollection _Objects_Inside = new DBObjectCollection();
                                                 using (Hatch _Hatch_InsideClone = (Hatch)_Hatch_Original.Clone())
                                                 {
-                                                    // Removes loops from the end, because removing at
-                                                    // index 0 would shift the remaining indexes while
-                                                    // the count shrinks.
-                                                    while (_Hatch_InsideClone.NumberOfLoops > 0)
-                                                    {
-                                                        _Hatch_InsideClone.RemoveLoopAt(_Hatch_InsideClone.NumberOfLoops - 1);
-                                                    }
+                                                    _Hatch_InsideClone.dtRemoveLoops();
 
                                                     _OwnerSpace.dtAppendEntity(_tr, _Hatch_InsideClone);
 
@@ -512,10 +503,7 @@ namespace AcObjectExtensions
                                         {
                                             _Region_Hatch_Original.BooleanOperation(BooleanOperationType.BoolSubtract, _Region_Result);
                                             _Objects = _Region_Hatch_Original.dtConvertToPolylines();
-                                            while (_Hatch_New.NumberOfLoops > 0)
-                                            {
-                                                _Hatch_New.RemoveLoopAt(_Hatch_New.NumberOfLoops - 1);
-                                            }
+                                            _Hatch_New.dtRemoveLoops();
                                             foreach (DBObject _Object in _Objects)
                                             {
                                                 ObjectIdCollection _Objects_IDs = new ObjectIdCollection();
@@ -538,10 +526,7 @@ namespace AcObjectExtensions
                                                 DBObjectCollection _Objects_Inside = new DBObjectCollection();
                                                 using (Hatch _Hatch_InsideClone = (Hatch)_Hatch_Original.Clone())
                                                 {
-                                                    while (_Hatch_InsideClone.NumberOfLoops > 0)
-                                                    {
-                                                        _Hatch_InsideClone.RemoveLoopAt(_Hatch_InsideClone.NumberOfLoops - 1);
-                                                    }
+                                                    _Hatch_InsideClone.dtRemoveLoops();
 
                                                     _OwnerSpace.dtAppendEntity(_tr, _Hatch_InsideClone);
 

@@ -32,6 +32,19 @@ namespace AcObjectExtensions
         }
 
         /// <summary>
+        /// entfernt alle Umgrenzungen der Schraffur; von hinten, da beim Entfernen an Index 0 die
+        /// übrigen Indizes nachrücken, während die Anzahl schrumpft
+        /// </summary>
+        /// <param name="_hatch">Schraffur</param>
+        internal static void dtRemoveLoops(this Hatch _hatch)
+        {
+            while (_hatch.NumberOfLoops > 0)
+            {
+                _hatch.RemoveLoopAt(_hatch.NumberOfLoops - 1);
+            }
+        }
+
+        /// <summary>
         /// erzeugt aus den Umgrenzungen der Schraffur eine Region (nicht in der Datenbank).
         /// Verschachtelte Umgrenzungen wechseln zwischen Fläche und Loch (wie Schraffurstil Normal).
         /// </summary>
