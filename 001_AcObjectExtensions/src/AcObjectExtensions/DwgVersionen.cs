@@ -10,10 +10,10 @@ namespace AcObjectExtensions
     internal static class DwgVersionen
     {
         /// <summary>
-        /// DWG-Versionen in der Reihenfolge, in der Speichern versucht wird: zuerst die Version der
-        /// laufenden Anwendung, dann von neu nach alt (2018, 2013, 2010, 2007, 2004, 2000).
-        /// Eine Version, die die laufende Anwendung nicht schreiben kann, scheitert beim Speichern,
-        /// dann gilt die nächste.
+        /// DWG-Versionen: zuerst die Version der laufenden Anwendung, dann von neu nach alt
+        /// (2018, 2013, 2010, 2007, 2004, 2000). dtConvertBlockTableRecordToStream überspringt den
+        /// ersten Eintrag und versucht die übrigen der Reihe nach; eine Version, die die laufende
+        /// Anwendung nicht schreiben kann, scheitert beim Speichern, dann gilt die nächste.
         /// </summary>
         internal static IEnumerable<DwgVersion> DwgVersions
         {
