@@ -37,8 +37,8 @@ namespace FlurBoundary
 
             // Only DBPoint objects can be selected; if the user cancels or selects nothing, the
             // method returns before a transaction is opened, so the drawing is left unchanged.
-            PromptSelectionResult ers = _EditorSelectionSet.dtSelectObjects(ToolMain.mInitialize._ed, typeof(DBPoint), "\nPunkte wählen: ", true);
-            if (ers.Status != PromptStatus.OK)
+            PromptSelectionResult selection = _EditorSelectionSet.dtSelectObjects(ToolMain.mInitialize._ed, typeof(DBPoint), "\nPunkte wählen: ", true);
+            if (selection.Status != PromptStatus.OK)
             {
                 return;
             }
@@ -47,15 +47,15 @@ namespace FlurBoundary
             {
                 // All boundaries are traced before any entity is added, so boundaries added in
                 // this run are never part of the tracing for later points.
-                List<DBObjectCollection> l = new List<DBObjectCollection>();
-                foreach (ObjectId id in _EditorSelectionSet.dtToObjectIdCollection(ers))
+                List<DBObjectCollection> boundaries = new List<DBObjectCollection>();
+                foreach (ObjectId id in _EditorSelectionSet.dtToObjectIdCollection(selection))
                 {
                     DBPoint point = (DBPoint)trans.GetObject(id, OpenMode.ForRead);
 
                     // Trace the boundary around the selected point
                     try
                     {
-                        l.Add(ToolMain.mInitialize._ed.TraceBoundary(point.Position, false));
+                        boundaries.Add(ToolMain.mInitialize._ed.TraceBoundary(point.Position, false));
                     }
                     finally
                     {
@@ -64,7 +64,7 @@ namespace FlurBoundary
                         if (point != null) point.Dispose();
                     }
                 }
-                foreach (DBObjectCollection coll in l)
+                foreach (DBObjectCollection coll in boundaries)
                 {
                     // A point outside any closed outline gives a null or empty collection; it is
                     // skipped without an error.
@@ -84,12 +84,12 @@ namespace FlurBoundary
                     {
                         // Model space is opened again for each entity and disposed right after the
                         // append.
-                        BlockTableRecord obtr = _Database.dtGetModelSpace(_db, trans);
+                        BlockTableRecord modelSpace = _Database.dtGetModelSpace(_db, trans);
                         try {
-                            _BlockTableRecord.dtAppendEntity(obtr, trans, (Entity)o);
+                            _BlockTableRecord.dtAppendEntity(modelSpace, trans, (Entity)o);
                         }
                         finally {
-                            if (obtr != null) obtr.Dispose();
+                            if (modelSpace != null) modelSpace.Dispose();
                         }
                     }
                 }
