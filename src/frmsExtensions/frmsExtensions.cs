@@ -110,7 +110,7 @@ namespace frmsExtensions
                 ((_CanNegative || (!_CanNegative && ed >= 0)) &&
                 (_CanZero || (!_CanZero && ed != 0))))
             {
-                ep.SetError((Control)txt_Text, "");
+                ep.SetError(txt_Text, "");
                 // Result holds the parsed number formatted in the current culture, not the text as
                 // typed.
                 Result = ed.ToString();
@@ -118,7 +118,7 @@ namespace frmsExtensions
             }
             else
             {
-                ep.SetError((Control)txt_Text, _verr);
+                ep.SetError(txt_Text, _verr);
                 cmd_ok.Enabled = false;
             }
         }
@@ -194,7 +194,7 @@ namespace frmsExtensions
         {
             if (_maxlength < 0)
             {
-                ep.SetError((Control)txt_Text, "");
+                ep.SetError(txt_Text, "");
                 Result = _val;
                 cmd_ok.Enabled = true;
                 return;
@@ -202,7 +202,7 @@ namespace frmsExtensions
             // The limit is the longest text accepted, so a limit of 10 accepts 10 characters.
             if (_val.Length <= _maxlength)
             {
-                ep.SetError((Control)txt_Text, "");
+                ep.SetError(txt_Text, "");
                 Result = _val;
                 cmd_ok.Enabled = true;
                 return;
@@ -211,7 +211,7 @@ namespace frmsExtensions
             {
                 // Result is cleared on failure so no over-long text is handed back.
                 Result = "";
-                ep.SetError((Control)txt_Text, "Die Eingabe ist zu lang!");
+                ep.SetError(txt_Text, "Die Eingabe ist zu lang!");
                 cmd_ok.Enabled = false;
             }
         }
