@@ -66,13 +66,13 @@ namespace frmsExtensions
                 return;
             }
 
-            int ed;
+            int _number;
             // Anders als GetReal: nicht lesbarer Text zählt nicht als 0, sondern ist ungültig.
-            if (int.TryParse(_t, NumberStyles.Integer, CultureInfo.InvariantCulture, out ed) &&
-                (_noRange || (_MinValue <= ed && ed <= _MaxValue)) &&
-                (_CanNegative || ed >= 0) &&
-                (_CanZero || ed != 0))
-                Accept(ed.ToString()); // Aufrufer liest mit Convert.ToInt32 (aktuelle Kultur)
+            if (int.TryParse(_t, NumberStyles.Integer, CultureInfo.InvariantCulture, out _number) &&
+                (_noRange || (_MinValue <= _number && _number <= _MaxValue)) &&
+                (_CanNegative || _number >= 0) &&
+                (_CanZero || _number != 0))
+                Accept(_number.ToString()); // Aufrufer liest mit Convert.ToInt32 (aktuelle Kultur)
             else
                 Reject(_verr);
         }

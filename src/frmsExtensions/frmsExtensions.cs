@@ -87,7 +87,7 @@ namespace frmsExtensions
             _verr += !_CanZero && !_CanNegative ? " größer 0" : "";
             _verr += (_CanZero && !_CanNegative) ? " größer/gleich 0" : "";
 
-            double ed;
+            double _number;
             if (!_noRange)
                 _verr = _verr + " zwischen " + _MinValue.ToString() + " und " +
                     _MaxValue.ToString();
@@ -98,22 +98,22 @@ namespace frmsExtensions
             // the invariant culture.
             _cval = _cval.Replace(",", ".");
 
-            // A failed parse leaves ed at 0, so empty or non-numeric text is judged as zero: it
+            // A failed parse leaves _number at 0, so empty or non-numeric text is judged as zero: it
             // passes unless zero or the range rules exclude it.
             double.TryParse(_cval, NumberStyles.Float,
-                CultureInfo.InvariantCulture, out ed);
+                CultureInfo.InvariantCulture, out _number);
 
 
-            // All three rules must hold: range (skipped when off), sign (ed >= 0 unless negatives
-            // are allowed) and zero (ed != 0 unless zero is allowed).
-            if ((_noRange || (_MinValue <= ed && ed <= _MaxValue)) &&
-                ((_CanNegative || (!_CanNegative && ed >= 0)) &&
-                (_CanZero || (!_CanZero && ed != 0))))
+            // All three rules must hold: range (skipped when off), sign (_number >= 0 unless negatives
+            // are allowed) and zero (_number != 0 unless zero is allowed).
+            if ((_noRange || (_MinValue <= _number && _number <= _MaxValue)) &&
+                ((_CanNegative || (!_CanNegative && _number >= 0)) &&
+                (_CanZero || (!_CanZero && _number != 0))))
             {
                 ep.SetError(txt_Text, "");
                 // Result holds the parsed number formatted in the current culture, not the text as
                 // typed.
-                Result = ed.ToString();
+                Result = _number.ToString();
                 cmd_ok.Enabled = true;
             }
             else
