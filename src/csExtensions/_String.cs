@@ -559,43 +559,43 @@ namespace csExtensions {
 
             // AsciiByIndex falls back to the last letter once a word's index has run past its end,
             // so such words still take part in the clash test.
-            List<Int16> _ai = _kwords.ConvertAll(to => to.AsciiByIndex);
+            List<Int16> _letters = _kwords.ConvertAll(to => to.AsciiByIndex);
 
-            IEnumerable<Int16> _di = _ai.GroupBy(i => i)
+            IEnumerable<Int16> _duplicates = _letters.GroupBy(i => i)
                 .Where(g => g.Count() > 1)
                 .Select(g => g.Key);
 
-            if (_di.Count() > 0) {
-                short _d = _di.First();
+            if (_duplicates.Count() > 0) {
+                short _clash = _duplicates.First();
 
                 // Only a word whose index is still inside the word may advance; the first such
                 // word in list order gives way, so words that come later keep the earlier letters.
-                if (_kwords.Where(to => to.AsciiByIndex == _d && to.CanUseNextIndex).Count() > 0) {
+                if (_kwords.Where(to => to.AsciiByIndex == _clash && to.CanUseNextIndex).Count() > 0) {
 
-                    _kwords.Where(to => to.AsciiByIndex == _d && to.CanUseNextIndex).First().SetNextIndex();
+                    _kwords.Where(to => to.AsciiByIndex == _clash && to.CanUseNextIndex).First().SetNextIndex();
 
                     // The recursion is what repeats the search; each step raises one index by one,
                     // so the depth is bounded by the total letters of all words.
                     _kwords = GetKeyWords(_kwords);
                 }
                 else {
-                    List<Keyword> _r = _kwords.Where(to => to.AsciiByIndex == _d).ToList();
-                    List<Keyword> _q = _kwords.Where(to => !(to.AsciiByIndex == _d)).ToList();
-                    _r.ForEach(delegate(Keyword to) {
+                    List<Keyword> _exhausted = _kwords.Where(to => to.AsciiByIndex == _clash).ToList();
+                    List<Keyword> _others = _kwords.Where(to => !(to.AsciiByIndex == _clash)).ToList();
+                    _exhausted.ForEach(delegate(Keyword to) {
                         to.SetNextIndex();
                         return;
                     });
                     // The exhausted words are shown in capitals; the clashes left among the others
                     // are resolved without them.
-                    GetKeyWords(_q);
+                    GetKeyWords(_others);
 
                     // The list passed in is cleared and refilled in place, so the caller sees the
                     // new order; without that the order change would be lost, since
                     // dtToKeywordList ignores the return value.
                     _kwords.Clear();
                     //Geänderte Keywörter ans Ende schieben
-                    _kwords.AddRange(_q);
-                    _kwords.AddRange(_r);
+                    _kwords.AddRange(_others);
+                    _kwords.AddRange(_exhausted);
                 }
             }
             return _kwords;
