@@ -402,11 +402,11 @@ namespace csExtensions {
         internal static char dtToChar(this int _asciiNr) {
 
             Encoding _enc = Encoding.ASCII;
-            byte[] b = new byte[1];
+            byte[] _bytes = new byte[1];
             // Convert.ToByte throws for values outside 0 to 255. ASCII decoding turns bytes above
             // 127 into '?'.
-            b[0] = Convert.ToByte(_asciiNr);
-            return _enc.GetChars(b)[0];
+            _bytes[0] = Convert.ToByte(_asciiNr);
+            return _enc.GetChars(_bytes)[0];
 
         }
 
