@@ -350,8 +350,7 @@ namespace csExtensions {
         /// <param name="_value"></param>
         /// <returns></returns>
         internal static String dtMd5Encrypt(this String _value) {
-            String _enc = Security.md5.ToMD5(_value, true);
-            return _enc;
+            return Security.md5.ToMD5(_value, true);
         }
 
 
@@ -652,8 +651,7 @@ namespace csExtensions {
         internal static bool dtMatchIt(this String _rx, String _txt) {
             // The pattern is compiled again on every call, and the email pattern also goes through
             // here.
-            Regex _match = new Regex(_rx);
-            return _match.IsMatch(_txt);
+            return new Regex(_rx).IsMatch(_txt);
         }
 
         /// <summary>
