@@ -173,9 +173,7 @@ namespace csExtensions {
         /// <param name="_text"></param>
         /// <returns></returns>
         internal static string dtRemoveAllCharacters(this string _text) {
-            char[] _cArray = _text.ToCharArray();
-
-            List<char> _Zahlen = _cArray.Where(c => _ZahlenChar.Contains(c)).ToList();
+            List<char> _Zahlen = _text.ToCharArray().Where(c => _ZahlenChar.Contains(c)).ToList();
 
             string _rchar = "";
             foreach (char _r in _Zahlen) {
@@ -190,9 +188,7 @@ namespace csExtensions {
         /// <param name="_text"></param>
         /// <returns></returns>
         internal static string dtRemoveAllCharacters(this string _text, char _DezimalTrennzeichen) {
-            char[] _cArray = _text.ToCharArray();
-
-            List<char> _Zahlen = _cArray.Where(c => _ZahlenChar.Contains(c) || c == _DezimalTrennzeichen).ToList();
+            List<char> _Zahlen = _text.ToCharArray().Where(c => _ZahlenChar.Contains(c) || c == _DezimalTrennzeichen).ToList();
 
             string _rchar = "";
             foreach (char _r in _Zahlen) {
@@ -246,8 +242,7 @@ namespace csExtensions {
 
             // Only the characters in _ZeichenUngültigDateinameChar are checked; length, reserved
             // names and control characters are not.
-            char[] _ztArray = _text.ToCharArray();
-            foreach (char _zti in _ztArray) {
+            foreach (char _zti in _text.ToCharArray()) {
                 if (_ZeichenUngültigDateinameChar.Contains(_zti)) {
                     _ValidFilename = false;
                     break;
