@@ -257,7 +257,7 @@ namespace csExtensions {
         /// <param name="_text"></param>
         /// <param name="_ReplaceWith"></param>
         /// <returns></returns>
-        internal static string dtIsValidFileName(this string _text, string _ReplaceWith) {
+        internal static string dtToValidFileName(this string _text, string _ReplaceWith) {
 
             // Each forbidden character is replaced in turn, so a _ReplaceWith that itself contains
             // a later forbidden character is replaced again.
