@@ -83,9 +83,9 @@ namespace frmsExtensions
             _grid.Columns[0].ReadOnly = true;
             foreach (KeyValuePair<string, object> _kv in _KeyValues)
             {
-                int _r = _grid.Rows.Add(_kv.Key, _kv.Value);
+                int _row = _grid.Rows.Add(_kv.Key, _kv.Value);
                 // Der Typ des Ausgangswerts bleibt erhalten: Eingaben werden in diesen Typ umgewandelt.
-                if (_kv.Value != null) _grid.Rows[_r].Cells[1].ValueType = _kv.Value.GetType();
+                if (_kv.Value != null) _grid.Rows[_row].Cells[1].ValueType = _kv.Value.GetType();
             }
             _grid.DataError += (s, e) =>
             {
