@@ -625,26 +625,24 @@ namespace AcObjectExtensions
             try
             {
                 Autodesk.AutoCAD.DatabaseServices.Extents3d _ext =
-                    ((Autodesk.AutoCAD.DatabaseServices.Entity)_text).GeometricExtents;
+                    _text.GeometricExtents;
                 using (Line _line = new Line(
                     _ext.MinPoint, _ext.MaxPoint))
                 {
-                    Curve _lCurve = (Curve)_line;
                     // For a line from MinPoint to MaxPoint the mid parameter gives the diagonal's
                     // midpoint, e.g. extents (0,0)-(8,2) give (4,1).
-                    double _Lp = (_lCurve.StartParam + _lCurve.EndParam) / 2;
+                    double _Lp = (_line.StartParam + _line.EndParam) / 2;
 
-                    Point3d _ptAnfang = _line.GetPointAtParameter(_Lp);
+                    Point3d _ptMid = _line.GetPointAtParameter(_Lp);
 
-                    bool _inside = _ptAnfang.dtIsInside(_PointCollection);
-                    if (_inside)
+                    if (_ptMid.dtIsInside(_PointCollection))
                     {                        
-                        _EntitiesInnen.Add((Autodesk.AutoCAD.DatabaseServices.Entity)_text); 
+                        _EntitiesInnen.Add(_text); 
 
                     }
                     else
                     {
-                        _EntitiesAussen.Add((Autodesk.AutoCAD.DatabaseServices.Entity)_text);
+                        _EntitiesAussen.Add(_text);
                     }
                 }
             }
