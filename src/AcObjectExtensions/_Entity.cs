@@ -674,8 +674,7 @@ namespace AcObjectExtensions
             {
                 if (_entType.IsSubclassOf(typeof(Entity)))
                 {
-                    RXClass _rxClass = RXObject.GetClass(_entType);
-                    _dxfName = _rxClass.DxfName;
+                    _dxfName = RXObject.GetClass(_entType).DxfName;
                 }
             }
             catch { }
@@ -697,11 +696,10 @@ namespace AcObjectExtensions
             Dictionary<string, List<TypedValue>> _Dict = new Dictionary<string, List<TypedValue>>();
             if(_ent.XData != null)
             {
-                TypedValue[] _array = _ent.XData.AsArray();
                 List<TypedValue> _List = new List<TypedValue>();
                 string _key = "";
 
-                foreach (TypedValue _tv in _array)
+                foreach (TypedValue _tv in _ent.XData.AsArray())
                 {
                     if (_tv.TypeCode == (int)DxfCode.ExtendedDataRegAppName)
                     {
@@ -807,8 +805,7 @@ namespace AcObjectExtensions
             // Returns an empty string when the owner block has no layout, such as an ordinary
             // block definition.
             string _layoutName = "";
-            ObjectId _OID = _ent.OwnerId;
-            using (BlockTableRecord _btr = (BlockTableRecord)_tr.GetObject(_OID, OpenMode.ForRead))
+            using (BlockTableRecord _btr = (BlockTableRecord)_tr.GetObject(_ent.OwnerId, OpenMode.ForRead))
             {
                 if (_btr.LayoutId != Autodesk.AutoCAD.DatabaseServices.ObjectId.Null)
                 {
