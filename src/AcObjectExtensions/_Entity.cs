@@ -745,7 +745,7 @@ namespace AcObjectExtensions
             {
                 // Each group is written as its application name followed by its values, the layout
                 // that dtGetEEDs reads back.
-                _rbNew.Add(new TypedValue((int)(DxfCode.ExtendedDataRegAppName), (object)_kV.Key));
+                _rbNew.Add(new TypedValue((int)DxfCode.ExtendedDataRegAppName, _kV.Key));
                 foreach (TypedValue _tV in _kV.Value)
                 {
                     _rbNew.Add(_tV);
@@ -780,7 +780,7 @@ namespace AcObjectExtensions
 
             // XData made of only the application name, with no values, removes that application's
             // data from the entity; other applications' data is kept.
-            _rbNew.Add(new TypedValue((int)(DxfCode.ExtendedDataRegAppName), (object)_key));
+            _rbNew.Add(new TypedValue((int)DxfCode.ExtendedDataRegAppName, _key));
 
             try
             {
