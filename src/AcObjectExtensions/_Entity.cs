@@ -163,8 +163,8 @@ namespace AcObjectExtensions
                             {
                                 try
                                 {
-                                    Point3d _StatPoint = _curve.GetPointAtParameter(_param);
-                                    if (_StatPoint.dtIsInside(_PolygonPoints))
+                                    Point3d _MidPoint = _curve.GetPointAtParameter(_param);
+                                    if (_MidPoint.dtIsInside(_PolygonPoints))
                                     {
                                         _EntitiesInnen.Add(_entNew);
                                     }
@@ -449,8 +449,8 @@ namespace AcObjectExtensions
                             {
                                 try
                                 {
-                                    Point3d _StatPoint = _curve.GetPointAtParameter(_param);
-                                    if (_StatPoint.dtIsInside(_PolygonPoints))
+                                    Point3d _MidPoint = _curve.GetPointAtParameter(_param);
+                                    if (_MidPoint.dtIsInside(_PolygonPoints))
                                     {
                                         _EntitiesInnen.Add(_entNew);
                                     }
