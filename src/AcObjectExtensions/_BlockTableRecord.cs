@@ -58,12 +58,12 @@ namespace AcObjectExtensions
         {
             // The ids come back in the same order as the input list. An entity that failed to
             // append gives ObjectId.Null at its position.
-            List<ObjectId> listNullable = new List<ObjectId>();
+            List<ObjectId> _ids = new List<ObjectId>();
 
             foreach (Entity _ent in _ents)
-                listNullable.Add(dtAppendEntity(_OwnerBtr, _tr, _ent));
+                _ids.Add(dtAppendEntity(_OwnerBtr, _tr, _ent));
 
-            return listNullable;
+            return _ids;
         }
 
         #endregion
@@ -460,7 +460,7 @@ namespace AcObjectExtensions
         internal static Dictionary<ObjectId, string> dtGetAttributeDefinitions(this BlockTableRecord _btr, Transaction _tr, bool _IncludeConstantAttributes)
         {
             // The key is the definition's id. Tags can repeat across entries.
-            Dictionary<ObjectId, string> dictNullable = new Dictionary<ObjectId, string>();
+            Dictionary<ObjectId, string> _definitions = new Dictionary<ObjectId, string>();
 
             foreach (ObjectId _id in _btr)
             {
@@ -472,17 +472,17 @@ namespace AcObjectExtensions
                         if (((AttributeDefinition)_ent).Constant == true)
                         {
                             if (_IncludeConstantAttributes == true)
-                                dictNullable.Add(_id, ((AttributeDefinition)_ent).Tag);
+                                _definitions.Add(_id, ((AttributeDefinition)_ent).Tag);
                         }
                         else
                         {
-                            dictNullable.Add(_id, ((AttributeDefinition)_ent).Tag);
+                            _definitions.Add(_id, ((AttributeDefinition)_ent).Tag);
                         }
                     }
                 }
             }
 
-            return dictNullable;
+            return _definitions;
         }
 
         /// <summary>
@@ -590,10 +590,10 @@ namespace AcObjectExtensions
         {
             // The block record's draw order table is opened for write. The ids passed in are
             // expected to belong to this block record.
-            using (DrawOrderTable _pi = (DrawOrderTable)_tr.GetObject(_btr.DrawOrderTableId, OpenMode.ForWrite))
+            using (DrawOrderTable _drawOrder = (DrawOrderTable)_tr.GetObject(_btr.DrawOrderTableId, OpenMode.ForWrite))
             {
                 //put the objects on top ...
-                _pi.MoveToTop(_doOids);
+                _drawOrder.MoveToTop(_doOids);
             }
         }
 
@@ -605,10 +605,10 @@ namespace AcObjectExtensions
         /// <param name="_doOids">ObjectIdCollection of objects to sort</param>
         internal static void dtDraworder_ToBottom(this BlockTableRecord _btr, Transaction _tr, ObjectIdCollection _doOids)
         {
-            using (DrawOrderTable _pi = (DrawOrderTable)_tr.GetObject(_btr.DrawOrderTableId, OpenMode.ForWrite))
+            using (DrawOrderTable _drawOrder = (DrawOrderTable)_tr.GetObject(_btr.DrawOrderTableId, OpenMode.ForWrite))
             {
                 //put the objects at the bottom ...
-                _pi.MoveToBottom(_doOids);
+                _drawOrder.MoveToBottom(_doOids);
             }
         }
         #endregion
