@@ -215,9 +215,9 @@ namespace AcObjectExtensions
             // here.
             BlockReference _br = new BlockReference(_ipt, _btr.Id);//erzeugen Blockreferenz die im den aktuellen Raum eingefuegt werden soll
 
-            using (BlockTableRecord _curSapceBtr = _Database.dtGetModelSpace(_btr.Database, _tr))
+            using (BlockTableRecord _ModelSpace = _Database.dtGetModelSpace(_btr.Database, _tr))
             {
-                dtAppendEntity(_curSapceBtr, _tr, _br);
+                dtAppendEntity(_ModelSpace, _tr, _br);
             }
 
             //create attributes
@@ -652,9 +652,9 @@ namespace AcObjectExtensions
                 {
                     using (Transaction _tr = tDatabase.TransactionManager.StartTransaction())
                     {
-                        using (BlockTableRecord _curSpaceBtr = tDatabase.dtGetModelSpace(_tr))
+                        using (BlockTableRecord _ModelSpace = tDatabase.dtGetModelSpace(_tr))
                         {
-                            foreach (ObjectId _id in _curSpaceBtr)
+                            foreach (ObjectId _id in _ModelSpace)
                             {
                                 using (DBObject _obj = _tr.GetObject(_id, OpenMode.ForRead, false, true))
                                 {
