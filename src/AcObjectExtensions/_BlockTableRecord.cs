@@ -823,12 +823,11 @@ namespace AcObjectExtensions
                             if (_dbObj0.GetType() == typeof(EvalGraph))
                             {
                                 EvalGraph _evalGraph = (EvalGraph)_dbObj0;
-                                foreach (int _int in _evalGraph.GetAllNodes())
+                                foreach (int _nodeId in _evalGraph.GetAllNodes())
                                 {
                                     // The graph returns node ids as int, and GetNode takes uint,
                                     // so the id is cast.
-                                    uint _unint = (uint)_int;
-                                    using (DBObject _node = _evalGraph.GetNode(_unint, OpenMode.ForRead, _tr))
+                                    using (DBObject _node = _evalGraph.GetNode((uint)_nodeId, OpenMode.ForRead, _tr))
                                     {
                                         // Only the visibility parameter is read. Its value set
                                         // lists the visibility state names.
@@ -836,7 +835,7 @@ namespace AcObjectExtensions
                                         {
                                             Block1PointParameter _param = (Block1PointParameter)_node;
 
-                                            foreach (BlockParameterPropertyDescriptor _pPropDesc in ((Block1PointParameter)_param).PropertyDescription)
+                                            foreach (BlockParameterPropertyDescriptor _pPropDesc in _param.PropertyDescription)
                                             {
                                                 for (int _nC = 0; _nC < _pPropDesc.ValueSetValues.Length; _nC++)
                                                 {
