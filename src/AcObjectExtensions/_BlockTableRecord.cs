@@ -969,10 +969,10 @@ namespace AcObjectExtensions
                     if (((BlockReference)_ent).IsDynamicBlock == true)
                     {
                         var _br = ((BlockReference)_ent);
-                        var _atts = _br.DynamicBlockReferencePropertyCollection;
-                        for (int _nCount = 0; _nCount < _atts.Count; _nCount += 1)
+                        var _props = _br.DynamicBlockReferencePropertyCollection;
+                        for (int _nCount = 0; _nCount < _props.Count; _nCount += 1)
                         {
-                            DynamicBlockReferenceProperty _dbRefProp = _atts[_nCount];
+                            DynamicBlockReferenceProperty _dbRefProp = _props[_nCount];
                             // Type code 5 marks a string property. Every string property is
                             // compared, not only the visibility one, and the match ignores case.
                             if (_dbRefProp.PropertyTypeCode == 5)
