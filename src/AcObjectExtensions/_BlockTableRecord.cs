@@ -1111,9 +1111,9 @@ namespace AcObjectExtensions
         {
             OwnersByBlockreference _retVal = new OwnersByBlockreference();
 
-            foreach (ObjectId _brId in _Database.dtGetBlockTableRecords(_db, _tr, true))
+            foreach (ObjectId _btrId in _Database.dtGetBlockTableRecords(_db, _tr, true))
             {
-                using (BlockTableRecord _btr = (BlockTableRecord)_tr.GetObject(_brId, OpenMode.ForRead))
+                using (BlockTableRecord _btr = (BlockTableRecord)_tr.GetObject(_btrId, OpenMode.ForRead))
                 {
                     // Only direct references of each definition are listed, each paired with its
                     // owner.
