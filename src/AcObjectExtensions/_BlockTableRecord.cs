@@ -1034,7 +1034,7 @@ namespace AcObjectExtensions
                     // once for each time its owning block is placed in the space.
                     if (_br.OwnerId != _SpaceId)//ist der Owner nicht der aktuelle Space dann muss die Blockreference schachtel im Modelspace gesucht werden
                     {
-                        GetBrefCountInModelSpace(_db, _tr, _br.OwnerId, _SpaceId, ref _BRefListe);
+                        CollectBrefsUpToSpace(_db, _tr, _br.OwnerId, _SpaceId, ref _BRefListe);
                     }
                 }
 
@@ -1070,7 +1070,7 @@ namespace AcObjectExtensions
                 _BRefListe.Add(_br);
                 if (_br.OwnerId != _SpaceId)//ist der Owner nicht der aktuelle Space dann muss die Blockreference schachtel im Modelspace gesucht werden
                 {
-                    GetBrefCountInModelSpace(_db, _tr, _br.OwnerId, _SpaceId, ref _BRefListe);
+                    CollectBrefsUpToSpace(_db, _tr, _br.OwnerId, _SpaceId, ref _BRefListe);
                 }
             }
             //die ergebnisse werden in der Liste _BRefListe abgelegt. Es wird der aktuelle SpaceId mit dem einfügeSpaceId verglichen 
@@ -1084,7 +1084,7 @@ namespace AcObjectExtensions
         /// block has no references. A block that contains itself, directly or through another
         /// block, would recurse without end.
         /// </summary>
-        private static void GetBrefCountInModelSpace(this Database _db, Transaction _tr, ObjectId _btrId, ObjectId _msId, ref BRefs _BRefListe)
+        private static void CollectBrefsUpToSpace(this Database _db, Transaction _tr, ObjectId _btrId, ObjectId _SpaceId, ref BRefs _BRefListe)
         {
             ObjectIdCollection _BRefIds0 = new ObjectIdCollection();
             using (BlockTableRecord _btrBlockdef = (BlockTableRecord)_tr.GetObject(_btrId, OpenMode.ForRead))
@@ -1096,9 +1096,9 @@ namespace AcObjectExtensions
             {
                 Bref _br = new Bref(_brId, _tr);
                 _BRefListe.Add(_br);
-                if (_br.OwnerId != _msId)//ist der Owner nicht der aktuelle Space dann muss die Blockreference schachtel im Modelspace gesucht werden
+                if (_br.OwnerId != _SpaceId)//ist der Owner nicht der aktuelle Space dann muss die Blockreference schachtel im Modelspace gesucht werden
                 {
-                    GetBrefCountInModelSpace(_db, _tr, _br.OwnerId, _msId, ref _BRefListe);
+                    CollectBrefsUpToSpace(_db, _tr, _br.OwnerId, _SpaceId, ref _BRefListe);
                 }
             }
         }
