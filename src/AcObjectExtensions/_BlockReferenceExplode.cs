@@ -21,14 +21,14 @@ namespace AcObjectExtensions {
 		/// </summary>
 		internal static List<EntitySpatialId> dtExplode(this BlockReference _br, Transaction _tr, bool _EraseBlockReference, bool _CreateNewObjects) {
 			//Ist der Block innerhalb einer XRef referenziert, so muss die refid für die spacefilter-Abfrage hinzugefügt werden.
-			ObjectId bid = ObjectId.Null;
-			// Fills bid, which is stored as SpfId on every returned entry.
-			_BlockReference.dtIsClippedBlockreference(_br, _tr, out bid);
+			ObjectId filterId = ObjectId.Null;
+			// Fills filterId, which is stored as SpfId on every returned entry.
+			_BlockReference.dtIsClippedBlockreference(_br, _tr, out filterId);
 			Database db = _br.Database;
 			string blocklayer = _br.Layer;
 			List<EntitySpatialId> _return = new List<EntitySpatialId>();
 			//containerliste
-			List<EntitySpatialId> alltmp = new List<EntitySpatialId>();
+			List<EntitySpatialId> collected = new List<EntitySpatialId>();
 			//Skalierung prüfen, ungleichmäßige Skalierung nicht zulässig
 			Scale3d blockscale = _br.ScaleFactors;
 			if (!blockscale.IsProportional()) {
@@ -46,14 +46,14 @@ namespace AcObjectExtensions {
 							// handled by dtExplodeRecursiv.
 							if (ent.GetType() == typeof(BlockReference)) {
 								ent.UpgradeOpen();
-								alltmp.Add(new EntitySpatialId((Entity)ent, bid, _br.ObjectId));
+								collected.Add(new EntitySpatialId((Entity)ent, filterId, _br.ObjectId));
 							} else if (ent.GetType() == typeof(AttributeDefinition)) {
 								//bei der Konvertierung von AttributeReferences zu Text würde die letzte Änderung verloren gehen. 
 								//d.h. durch die Auflösung gingen die aktuellen Texte verloren. Daher werden die Attribute anders beachtet dtConvertToText();
 								ent.Close();
 							} else {
 								ent.UpgradeOpen();
-								alltmp.Add(new EntitySpatialId((Entity)ent, bid, _br.ObjectId));
+								collected.Add(new EntitySpatialId((Entity)ent, filterId, _br.ObjectId));
 							}
 						}
 					}
@@ -61,23 +61,23 @@ namespace AcObjectExtensions {
 					//Objekt schließen
 					if (br != null) br.Dispose();
 				}
-				ObjectId oid = _br.OwnerId;
+				ObjectId ownerId = _br.OwnerId;
 				// Returns nothing when the owner is erased, but the reference can still be erased
 				// below.
-				if (!oid.IsErased || oid == ObjectId.Null) {
+				if (!ownerId.IsErased || ownerId == ObjectId.Null) {
 					//UpgradeOpen von allen Attributen außerhalb!
-					List<DBText> iDBText = _AttributeCollection.dtConvertToText(_br.AttributeCollection, _tr, _EraseBlockReference);
-					foreach (Entity item in iDBText) {
+					List<DBText> texts = _AttributeCollection.dtConvertToText(_br.AttributeCollection, _tr, _EraseBlockReference);
+					foreach (Entity item in texts) {
 						// Index 256 with ByLayer makes the text follow its layer's colour.
 						item.Color = Color.FromColorIndex(ColorMethod.ByLayer, 256);
 						// Text on layer "0" takes the reference's layer, which it showed through
 						// the reference before.
 						if (item.Layer == "0") { item.Layer = blocklayer; }
-						alltmp.Add(new EntitySpatialId(item, bid, _br.ObjectId));
+						collected.Add(new EntitySpatialId(item, filterId, _br.ObjectId));
 					}
 					// Results go to the caller only when the owner check passes; otherwise the
 					// collected entities are dropped.
-					foreach (EntitySpatialId ent in alltmp) {
+					foreach (EntitySpatialId ent in collected) {
 						_return.Add(ent);
 					}
 				}
