@@ -34,12 +34,10 @@ namespace AcObjectExtensions {
 			if (!blockscale.IsProportional()) {
 				AcMain.ErrorHandler.PrintError(new Exception(_br.Name + " ungleichmäßig (" + blockscale.X.ToString("#0.###") + " " + blockscale.Y.ToString("#0.###") + " " + blockscale.Z.ToString("#0.###") + ") skaliert. Auflösen nicht möglich!"));
 			} else {
-				ObjectId brid = ObjectId.Null;
-				brid = _br.BlockTableRecord;
-				BlockTableRecord br = (BlockTableRecord)_tr.GetObject(brid, OpenMode.ForWrite);
+				BlockTableRecord btr = (BlockTableRecord)_tr.GetObject(_br.BlockTableRecord, OpenMode.ForWrite);
 				try {
 					//Block auflösen
-					foreach (ObjectId entid in br) {
+					foreach (ObjectId entid in btr) {
 						if (!entid.IsErased) {
 							DBObject ent = _tr.GetObject(entid, OpenMode.ForRead, false);
 							// Exact type match, so nested references stay whole here and are
@@ -59,7 +57,7 @@ namespace AcObjectExtensions {
 					}
 				} finally {
 					//Objekt schließen
-					if (br != null) br.Dispose();
+					if (btr != null) btr.Dispose();
 				}
 				ObjectId ownerId = _br.OwnerId;
 				// Returns nothing when the owner is erased, but the reference can still be erased
@@ -97,18 +95,17 @@ namespace AcObjectExtensions {
 		/// </summary>
 		internal static List<Entity> dtExplodeToOwnerSpace(this BlockReference _br, Transaction _tr, bool _EraseBlockReference) {
 			Database db = _br.Database;
-			ObjectId otrid = _br.OwnerId;
 			List<Entity> _return = new List<Entity>();
-			using (BlockTableRecord otr = (BlockTableRecord)_tr.GetObject(otrid, OpenMode.ForWrite)) {
-				Scale3d bs = _br.ScaleFactors;
-				if (!bs.IsProportional()) {
-					AcMain.ErrorHandler.PrintError(new Exception(_br.Name + " ungleichmäßig (" + bs.X.ToString("#0.###") + " " + bs.Y.ToString("#0.###") + " " + bs.Z.ToString("#0.###") + ") skaliert. Auflösen nicht möglich!"));
+			using (BlockTableRecord ownerSpace = (BlockTableRecord)_tr.GetObject(_br.OwnerId, OpenMode.ForWrite)) {
+				Scale3d blockscale = _br.ScaleFactors;
+				if (!blockscale.IsProportional()) {
+					AcMain.ErrorHandler.PrintError(new Exception(_br.Name + " ungleichmäßig (" + blockscale.X.ToString("#0.###") + " " + blockscale.Y.ToString("#0.###") + " " + blockscale.Z.ToString("#0.###") + ") skaliert. Auflösen nicht möglich!"));
 				} else {
 					DBObjectCollection exploded = new DBObjectCollection();
 					_br.Explode(exploded);
 					foreach (DBObject item in exploded) {
 						Entity ent = (Entity)item;
-						_BlockTableRecord.dtAppendEntity(otr, _tr, ent);
+						_BlockTableRecord.dtAppendEntity(ownerSpace, _tr, ent);
 						_return.Add(ent);
 					}
 					if (_EraseBlockReference) {
