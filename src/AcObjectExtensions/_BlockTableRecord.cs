@@ -738,8 +738,7 @@ namespace AcObjectExtensions
             // file made by GetTempFileName is deleted and the method returns null.
             if (_saved == true)
             {
-                FileInfo _fi = new FileInfo(_TempFile);
-                _Out = _fi.dtToBlob();
+                _Out = new FileInfo(_TempFile).dtToBlob();
                 File.Delete(_TempFile);
             }
             else File.Delete(_TempFile);
@@ -839,8 +838,7 @@ namespace AcObjectExtensions
                                             {
                                                 for (int _nC = 0; _nC < _pPropDesc.ValueSetValues.Length; _nC++)
                                                 {
-                                                    var _viewparamVal = (string)_pPropDesc.ValueSetValues.GetValue(_nC);
-                                                    viewStates.Add(_viewparamVal);
+                                                    viewStates.Add((string)_pPropDesc.ValueSetValues.GetValue(_nC));
                                                 }
                                             }
 
