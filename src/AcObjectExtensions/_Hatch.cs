@@ -176,10 +176,10 @@ namespace AcObjectExtensions
             {
                 // A full circle: start and end coincide. It is drawn as two half circles, through
                 // the start point and the point opposite it.
-                double _b = _arc.IsClockWise ? -1.0 : 1.0;
+                double _halfCircleBulge = _arc.IsClockWise ? -1.0 : 1.0;
                 Point2d _opposite = _arc.Center + (_arc.Center - _arc.StartPoint);
-                _pl.AddVertexAt(_pl.NumberOfVertices, _arc.StartPoint, _b, 0, 0);
-                _pl.AddVertexAt(_pl.NumberOfVertices, _opposite, _b, 0, 0);
+                _pl.AddVertexAt(_pl.NumberOfVertices, _arc.StartPoint, _halfCircleBulge, 0, 0);
+                _pl.AddVertexAt(_pl.NumberOfVertices, _opposite, _halfCircleBulge, 0, 0);
                 return;
             }
 
