@@ -494,21 +494,21 @@ namespace AcObjectExtensions
         internal static void dtAddAttributes(this BlockTableRecord _btr, Transaction _tr, List<AttributeDefinition> _AttdefObjects)
         {
             //Convert list into a hashtable
-            Hashtable _cloneAttes = new Hashtable();
+            Hashtable _attdefsByTag = new Hashtable();
             foreach (AttributeDefinition _xAttdef in _AttdefObjects)
             {
                 // Tags are upper-cased here, so two input definitions whose tags differ only in
                 // case make Hashtable.Add throw.
-                _cloneAttes.Add(_xAttdef.Tag.ToUpper(), _xAttdef);
+                _attdefsByTag.Add(_xAttdef.Tag.ToUpper(), _xAttdef);
             }
 
             // The working copy is trimmed as tags are found in the block. The original table stays
             // unchanged and is used for lookup.
-            Hashtable _xClonedAttes = new Hashtable();
+            Hashtable _missingAttdefs = new Hashtable();
 
             //copy list
-            foreach (string _key in _cloneAttes.Keys)
-                _xClonedAttes.Add(_key, _cloneAttes[_key]);
+            foreach (string _key in _attdefsByTag.Keys)
+                _missingAttdefs.Add(_key, _attdefsByTag[_key]);
 
             //do not try to add attributes to xref blocks, layouts etc
             if (_btr.IsAProxy == false && _btr.IsErased == false && _btr.IsFromExternalReference == false && _btr.IsFromOverlayReference == false && _btr.IsLayout == false)
@@ -527,18 +527,18 @@ namespace AcObjectExtensions
                         }
                     }
 
-                    if (_cloneAttes.Contains(_Tag.ToUpper()))
+                    if (_attdefsByTag.Contains(_Tag.ToUpper()))
                     {
-                        _xClonedAttes.Remove(_Tag.ToUpper());
+                        _missingAttdefs.Remove(_Tag.ToUpper());
                     }
                 }
 
-                if (_xClonedAttes.Count > 0)
+                if (_missingAttdefs.Count > 0)
                 {
-                    foreach (string key in _xClonedAttes.Keys)
+                    foreach (string key in _missingAttdefs.Keys)
                     {
                         //create a clone of AttributeDefinition and append it to the BlockTableRecord
-                        using (AttributeDefinition _adef = (AttributeDefinition)((Entity)_xClonedAttes[key]).Clone())
+                        using (AttributeDefinition _adef = (AttributeDefinition)((Entity)_missingAttdefs[key]).Clone())
                         {
                             //append AttributeDefinition into BlockTableRecord
                             _btr.AppendEntity(_adef);
