@@ -252,12 +252,12 @@ namespace AcObjectExtensions
                                             _Hatch_New.Erase(true);
 
                                             _OwnerSpace.dtAppendEntity(_tr, _Region_Hatch_Original);
-                                            using (Region _Region_Polyline_BoolClone = _Hatch_Original.dtConvertToRegion())
+                                            using (Region _Region_Hatch_ForIntersect = _Hatch_Original.dtConvertToRegion())
                                             {
                                                 // Intersects the boundary region in place, so
                                                 // _Region_Polyline no longer holds the full boundary
                                                 // after this line.
-                                                _Region_Polyline.BooleanOperation(BooleanOperationType.BoolIntersect, _Region_Polyline_BoolClone);
+                                                _Region_Polyline.BooleanOperation(BooleanOperationType.BoolIntersect, _Region_Hatch_ForIntersect);
 
                                                 _Hatch_Original.dtGetBoundaryAsPolylines();
                                                 DBObjectCollection _Objects_Inside = new DBObjectCollection();
@@ -518,9 +518,9 @@ namespace AcObjectExtensions
                                             _Hatch_New.Erase(true);
 
                                             _OwnerSpace.dtAppendEntity(_tr, _Region_Hatch_Original);
-                                            using (Region _Region_Polyline_BoolClone = _Hatch_Original.dtConvertToRegion())
+                                            using (Region _Region_Hatch_ForIntersect = _Hatch_Original.dtConvertToRegion())
                                             {
-                                                _Region_Polyline.BooleanOperation(BooleanOperationType.BoolIntersect, _Region_Polyline_BoolClone);
+                                                _Region_Polyline.BooleanOperation(BooleanOperationType.BoolIntersect, _Region_Hatch_ForIntersect);
 
                                                 _Hatch_Original.dtGetBoundaryAsPolylines();
                                                 DBObjectCollection _Objects_Inside = new DBObjectCollection();
