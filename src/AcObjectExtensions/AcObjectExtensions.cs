@@ -196,7 +196,7 @@ namespace AcObjectExtensions
                     (double)_obj);
 
             if (type == typeof(int))
-                return new TypedValue((int)_IntegerAsDxfCode + add,
+                return new TypedValue(_IntegerAsDxfCode + add,
                     (int)_obj);
 
             if (type == typeof(short))
@@ -222,10 +222,10 @@ namespace AcObjectExtensions
             if (type == typeof(bool))
                 if ((bool)_obj)
                     return new TypedValue((int)LispDataType.T_atom,
-                        (int)-1);
+                        -1);
                 else
                     return new TypedValue((int)LispDataType.Nil,
-                        (int)-1); //0 geht nicht
+                        -1); //0 geht nicht
 
             if (type == typeof(LayerTableRecord))
                 return new TypedValue((int)DxfCode.XDataLayerName,
