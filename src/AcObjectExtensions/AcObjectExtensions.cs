@@ -315,7 +315,7 @@ namespace AcObjectExtensions
             this AttributeCollection _atts, Transaction _tr,
             bool _DeleteAttribute)
         {
-            List<DBText> _er = new List<DBText>();
+            List<DBText> _texts = new List<DBText>();
 
             try
             {
@@ -335,7 +335,7 @@ namespace AcObjectExtensions
                                 // untouched.
                                 if (!_att.OwnerId.IsErased)
                                 {
-                                    _er.Add(
+                                    _texts.Add(
                                         _AttributReference.dtConvertToText(
                                         _att, _tr, _DeleteAttribute));
                                 }
@@ -357,7 +357,7 @@ namespace AcObjectExtensions
             {
                 throw;
             }
-            return _er;
+            return _texts;
         }
 
         /// <summary>
@@ -376,7 +376,7 @@ namespace AcObjectExtensions
             this ObjectIdCollection _atts,
             Transaction _tr, bool _DeleteAttribute)
         {
-            List<DBText> _er = new List<DBText>();
+            List<DBText> _texts = new List<DBText>();
 
             try
             {
@@ -393,7 +393,7 @@ namespace AcObjectExtensions
                             // checked, so hidden attributes are converted as well.
                             if (!_att.OwnerId.IsErased)
                             {
-                                _er.Add(
+                                _texts.Add(
                                     _AttributReference.dtConvertToText(
                                     _att, _tr, _DeleteAttribute));
                             }
@@ -405,7 +405,7 @@ namespace AcObjectExtensions
             {
                 throw;
             }
-            return _er;
+            return _texts;
         }
 
         /// <summary>
