@@ -248,10 +248,10 @@ namespace AcObjectExtensions
 
             _sc = _psv.GetPlotDeviceList();
 
-            List<string> _la = new List<string>();
+            List<string> _names = new List<string>();
             // Copies the plotter names from the StringCollection into a List in the same order.
-            for (int _i = 0; _i < _sc.Count; _i++) _la.Add(_sc[_i]);
-            return _la;
+            for (int _i = 0; _i < _sc.Count; _i++) _names.Add(_sc[_i]);
+            return _names;
         }
 
         /// <summary>
@@ -265,9 +265,9 @@ namespace AcObjectExtensions
             System.Collections.Specialized.StringCollection _sc;
 
             _sc = _psv.GetPlotStyleSheetList();
-            List<string> _la = new List<string>();
-            for (int _i = 0; _i < _sc.Count; _i++) _la.Add(_sc[_i]);
-            return _la;//listenlist
+            List<string> _names = new List<string>();
+            for (int _i = 0; _i < _sc.Count; _i++) _names.Add(_sc[_i]);
+            return _names;//listenlist
         }
 
         /// <summary>
@@ -285,9 +285,9 @@ namespace AcObjectExtensions
             System.Collections.Specialized.StringCollection _sc;
 
             _sc = _psv.GetCanonicalMediaNameList(_ps);
-            List<string> _la = new List<string>();
-            for (int _i = 0; _i < _sc.Count; _i++) _la.Add(_sc[_i]);
-            return _la;//listenlist
+            List<string> _names = new List<string>();
+            for (int _i = 0; _i < _sc.Count; _i++) _names.Add(_sc[_i]);
+            return _names;//listenlist
         }
         #endregion
     }
