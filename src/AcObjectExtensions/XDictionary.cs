@@ -35,13 +35,13 @@ namespace AcObjectExtensions
                 Transaction _tr = db.TransactionManager.TopTransaction;
 
                 // ***************************************
-                using (DBObject _DbO = _tr.GetObject(_oid, OpenMode.ForRead) as DBObject)
+                using (DBObject _DbO = _tr.GetObject(_oid, OpenMode.ForRead))
                 {
                     // ***************************************
                     if (_DbO.ExtensionDictionary != ObjectId.Null)
                     {
                         ObjectId _XDictId = _DbO.ExtensionDictionary;
-                        using (DBObject _DbO2 = _tr.GetObject(_XDictId, OpenMode.ForRead) as DBObject)
+                        using (DBObject _DbO2 = _tr.GetObject(_XDictId, OpenMode.ForRead))
                         {
                             // ***************************************
                             DBDictionary _XDictionary = _DbO2 as DBDictionary;
@@ -80,7 +80,7 @@ namespace AcObjectExtensions
                 Transaction _tr = db.TransactionManager.TopTransaction;
 
                 // ***************************************
-                using (DBObject _DbO = _tr.GetObject(_oid, OpenMode.ForWrite) as DBObject)
+                using (DBObject _DbO = _tr.GetObject(_oid, OpenMode.ForWrite))
                 using (Xrecord _xRecord = MakeXRecord(_Datas))
                 {
                     // ***************************************
@@ -89,7 +89,7 @@ namespace AcObjectExtensions
                         _DbO.CreateExtensionDictionary();
                     }
                     ObjectId _XDictId = _DbO.ExtensionDictionary;
-                    using (DBObject _DbO2 = _tr.GetObject(_XDictId, OpenMode.ForWrite) as DBObject)
+                    using (DBObject _DbO2 = _tr.GetObject(_XDictId, OpenMode.ForWrite))
                     {
                         // ***************************************
                         DBDictionary _XDictionary = _DbO2 as DBDictionary;
@@ -113,13 +113,13 @@ namespace AcObjectExtensions
             Transaction _tr = db.TransactionManager.TopTransaction;
 
             // ***************************************
-            using (DBObject _DbO = _tr.GetObject(_oid, OpenMode.ForWrite) as DBObject)
+            using (DBObject _DbO = _tr.GetObject(_oid, OpenMode.ForWrite))
             using (Xrecord _xRecord = MakeXRecord(_Datas))
             {
                 // ***************************************
                 _DbO.CreateExtensionDictionary();
                 ObjectId _XDictId = _DbO.ExtensionDictionary;
-                using (DBObject _DbO2 = _tr.GetObject(_XDictId, OpenMode.ForWrite) as DBObject)
+                using (DBObject _DbO2 = _tr.GetObject(_XDictId, OpenMode.ForWrite))
                 {
                     // ***************************************
                     DBDictionary _XDictionary = _DbO2 as DBDictionary;
@@ -140,13 +140,13 @@ namespace AcObjectExtensions
             Transaction _tr = db.TransactionManager.TopTransaction;
 
             // ***************************************
-            using (DBObject _DbO = _tr.GetObject(_oid, OpenMode.ForWrite) as DBObject)
+            using (DBObject _DbO = _tr.GetObject(_oid, OpenMode.ForWrite))
             using (Xrecord _xRecord = MakeXRecord(_Datas))
             {
                 // ***************************************
                 _DbO.CreateExtensionDictionary();
                 ObjectId _XDictId = _DbO.ExtensionDictionary;
-                using (DBObject _DbO2 = _tr.GetObject(_XDictId, OpenMode.ForWrite) as DBObject)
+                using (DBObject _DbO2 = _tr.GetObject(_XDictId, OpenMode.ForWrite))
                 {
                     // ***************************************
                     DBDictionary _XDictionary = _DbO2 as DBDictionary;
