@@ -5,6 +5,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Runtime;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.Colors;
@@ -287,7 +288,7 @@ namespace AcObjectExtensions
             }
             else if (_type == typeof(short))
             {
-                return new TypedValue(5003, (short)_obj);
+                return new TypedValue((int)LispDataType.Int16, (short)_obj);
             }
             else if (_type == typeof(ObjectId))
             {
@@ -306,9 +307,9 @@ namespace AcObjectExtensions
                 // A bool is encoded by its code alone (5021 for true, 5019 for false), and the
                 // value is always -1.
                 if ((bool)_obj)
-                    return new TypedValue(5021, -1);
+                    return new TypedValue((int)LispDataType.T_atom, -1);
                 else
-                    return new TypedValue(5019, -1);
+                    return new TypedValue((int)LispDataType.Nil, -1);
             }
             else if (_type == typeof(LayerTableRecord))
             {
