@@ -344,8 +344,8 @@ namespace AcObjectExtensions
             Database _dwgs = HostApplicationServices.WorkingDatabase;
             try
             {
-                long _hellper = Convert.ToInt64(_handleStr, 16);
-                _handle = new Handle(_hellper);
+                long _handleValue = Convert.ToInt64(_handleStr, 16);
+                _handle = new Handle(_handleValue);
                 // Passing false means erased objects are not requested.
                 _oid = _dwgs.GetObjectId(false, _handle, 0);
                 return _oid;
