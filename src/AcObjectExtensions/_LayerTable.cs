@@ -30,7 +30,7 @@ namespace AcObjectExtensions
       {
         // The record is opened for write. A missing name or any other failure is swallowed and
         // yields null.
-        _ltr = ((LayerTableRecord)_tr.GetObject(((SymbolTable)_lt)[_Name], OpenMode.ForWrite));
+        _ltr = ((LayerTableRecord)_tr.GetObject(_lt[_Name], OpenMode.ForWrite));
       }
       catch { }
 
@@ -43,7 +43,7 @@ namespace AcObjectExtensions
       try
       {
         // An unknown name yields ObjectId.Null instead of an exception; _tr is unused.
-        _id = ((SymbolTable)_lt)[_Name];
+        _id = _lt[_Name];
       }
       catch { }
 
@@ -69,7 +69,7 @@ namespace AcObjectExtensions
 
       LayerTableRecord _ltr;
 
-      foreach (ObjectId _id in ((SymbolTable)_lt))
+      foreach (ObjectId _id in _lt)
       {
 
         _ltr = (LayerTableRecord)_tr.GetObject(_id, OpenMode.ForRead);
