@@ -586,12 +586,12 @@ namespace AcObjectExtensions
       {
         LayerFilter _lf = null;
         LayerFilterCollection _nested = _parentFilter.NestedFilters;
-        foreach (Object _obj1 in _nested)
+        foreach (Object _obj in _nested)
         {
-          LayerFilter _obj2 = (LayerFilter)_obj1;
-          if (_obj2.Name.ToUpper() == _Name.ToUpper())
+          LayerFilter _child = (LayerFilter)_obj;
+          if (_child.Name.ToUpper() == _Name.ToUpper())
           {
-            _lf = _obj2;
+            _lf = _child;
             break;
           }
         }
