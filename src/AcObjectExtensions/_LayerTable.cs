@@ -646,9 +646,7 @@ namespace AcObjectExtensions
 
       // The replacement tree is built from two fresh, empty filters, so every existing filter and
       // group is dropped in one assignment; the tree read into _lftree is not carried over.
-      LayerFilterTree _lftree2 = new LayerFilterTree(new LayerFilter(), new LayerFilter());
-
-      _db.LayerFilters = _lftree2;
+      _db.LayerFilters = new LayerFilterTree(new LayerFilter(), new LayerFilter());
     }
 
     internal static bool dtLayerFilterDelete(this Database _db, string _Name, Type _FilterType)
