@@ -54,15 +54,15 @@ namespace AcObjectExtensions
         {
             // Starts as true, so a layer that cannot be opened is reported as locked and callers
             // stay on the cautious side.
-            bool retBoo = true;
+            bool wasLocked = true;
             try
             {
                 using (LayerTableRecord ltr = (LayerTableRecord)_tr.GetObject(_LayerId, OpenMode.ForRead))
                 {
                     // The value returned is the state before any unlocking, so true still means
                     // "was locked" even after this call has unlocked it.
-                    retBoo = ltr.IsLocked;
-                    if (retBoo)
+                    wasLocked = ltr.IsLocked;
+                    if (wasLocked)
                     {
                         if (_UnLockIfLocked)
                         {
@@ -78,7 +78,7 @@ namespace AcObjectExtensions
             {
 
             }
-            return retBoo;
+            return wasLocked;
 
         }
 
