@@ -785,26 +785,26 @@ namespace AcObjectExtensions
             // else.
             foreach (ObjectId _enId in _EntityIdsForChangeLayer)
             {
-                Entity e = (Entity)_tr.GetObject(_enId, OpenMode.ForRead);
+                Entity _entity = (Entity)_tr.GetObject(_enId, OpenMode.ForRead);
                 try
                 {
                     // Entities are matched by layer name, case-insensitively, rather than by layer
                     // id.
-                    if (e.Layer.ToUpper() == _ltr.Name.ToUpper())
+                    if (_entity.Layer.ToUpper() == _ltr.Name.ToUpper())
                     {
                         // Only entities on this layer are opened for write; all others stay
                         // read-only.
-                        e.UpgradeOpen();
-                        e.LayerId = _MoveToLayerId;
+                        _entity.UpgradeOpen();
+                        _entity.LayerId = _MoveToLayerId;
                     }
                 }
                 catch (System.Exception) { }
                 finally
                 {
                     // The entity is disposed after each step whether or not its layer was changed.
-                    if (e != null)
+                    if (_entity != null)
                     {
-                        e.Dispose();
+                        _entity.Dispose();
                     }
                 }
             }
