@@ -549,22 +549,22 @@ namespace AcObjectExtensions
         internal static double dtGetReal(this Editor _this, string _title, string _prompt, string _default, double _MinValue, double _MaxValue, bool _CanEmpty, bool _CanZero, bool _CanNegative)
         {
             // NaN marks both cancel and an empty accepted entry; test with double.IsNaN, not ==.
-            double _strResult = double.NaN;
+            double _result = double.NaN;
             GetReal dlg = new GetReal(_title, _prompt, _default, _CanEmpty, _CanZero, _CanNegative, _MinValue, _MaxValue);
 
             if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
             {
                 if (dlg.Result != null)
                 {
-                    _strResult = Convert.ToDouble(dlg.Result);
+                    _result = Convert.ToDouble(dlg.Result);
                 }
                 else
                 {
-                    _strResult = double.NaN;
+                    _result = double.NaN;
                 }
             }
             dlg.Dispose();
-            return _strResult;
+            return _result;
         }
 
         /// <summary>
@@ -579,22 +579,22 @@ namespace AcObjectExtensions
         {
             // Returned as object so that null can mean cancel or an empty entry; otherwise it
             // holds a boxed int.
-            object _strResult = null;
+            object _result = null;
             GetInt dlg = new GetInt(_title, _prompt, _default, _CanEmpty, _CanZero, _CanNegative, _MinValue, _MaxValue);
 
             if (Autodesk.AutoCAD.ApplicationServices.Application.ShowModalDialog(dlg) == DialogResult.OK)
             {
                 if (dlg.Result != null)
                 {
-                    _strResult = Convert.ToInt32(dlg.Result);
+                    _result = Convert.ToInt32(dlg.Result);
                 }
                 else
                 {
-                    _strResult = null;
+                    _result = null;
                 }
             }
             dlg.Dispose();
-            return _strResult;
+            return _result;
         }
 
         internal static void dtShowPreviewDialog(this Editor _ed, string _title, string _path)
