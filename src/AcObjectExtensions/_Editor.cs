@@ -45,8 +45,7 @@ namespace AcObjectExtensions
             PromptEntityOptions peo = new PromptEntityOptions(_Message);
             peo.SetRejectMessage("\nKeine Blockreferenz gewählt. Erneut versuchen!");
             peo.AddAllowedClass(typeof(BlockReference), true);
-            PromptEntityResult per = _ed.GetEntity(peo);
-            return per;
+            return _ed.GetEntity(peo);
         }
 
         /// <summary>
@@ -68,8 +67,7 @@ namespace AcObjectExtensions
             // Curve is abstract, so an exact match would reject every concrete curve. For Curve,
             // subclasses such as Line or Polyline are allowed; any other type must match exactly.
             peo.AddAllowedClass(_AllowedClass, _AllowedClass != typeof(Curve));
-            PromptEntityResult per = _ed.GetEntity(peo);
-            return per;
+            return _ed.GetEntity(peo);
         }
 
         internal static PromptEntityResult dtEntsel(this Editor _ed, string _Message, Type _AllowedClass, List<string>_KeyWords)
@@ -83,8 +81,7 @@ namespace AcObjectExtensions
             }
             peo.SetRejectMessage("\nKeine " + _AllowedClass.Name + " gewählt. Erneut versuchen!");
             peo.AddAllowedClass(_AllowedClass, _AllowedClass != typeof(Curve));
-            PromptEntityResult per = _ed.GetEntity(peo);
-            return per;
+            return _ed.GetEntity(peo);
         }
 
         internal static PromptEntityResult dtEntsel(this Editor _ed, string _Message, List<Type> _AllowedClasses)
@@ -105,8 +102,7 @@ namespace AcObjectExtensions
                 peo.AddAllowedClass(_AllowedClass, !(_AllowedClass == typeof(Curve) ||_AllowedClass == typeof(Entity)));
             }
 
-            PromptEntityResult per = _ed.GetEntity(peo);
-            return per;
+            return _ed.GetEntity(peo);
         }
 
         /// <summary>
@@ -214,8 +210,7 @@ namespace AcObjectExtensions
             pKeyOpts.Keywords.Default = pKeyOpts.Keywords[0].GlobalName;
             pKeyOpts.AppendKeywordsToMessage = true;
 
-            PromptResult pKeyRes = _ed.GetKeywords(pKeyOpts); ;
-            return pKeyRes;
+            return _ed.GetKeywords(pKeyOpts);
         }
 
         internal static PromptResult dtGetKeyword(this Editor _ed, List<string> _Words, string _msg)
@@ -256,8 +251,7 @@ namespace AcObjectExtensions
             }
             pKeyOpts.AppendKeywordsToMessage = true;
 
-            PromptResult pKeyRes = _ed.GetKeywords(pKeyOpts); ;
-            return pKeyRes;
+            return _ed.GetKeywords(pKeyOpts);
         }
 
         /// <summary>
