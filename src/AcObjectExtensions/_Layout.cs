@@ -175,8 +175,8 @@ namespace AcObjectExtensions
 				//Letzte Suche aus Dictionary verwenden
 				if (qLocalDevices.ContainsKey(device)) {
 					System.Collections.Generic.Dictionary<string, Point2d> qMediaNames = qLocalDevices[device];
-					foreach (string q in qMediaNames.Keys) {
-						Point2d qMedia = qMediaNames[q];
+					foreach (string medName in qMediaNames.Keys) {
+						Point2d qMedia = qMediaNames[medName];
 						if (qMedia.GetDistanceTo(newPaperSize) < minDistance) {
 							// A media counts only if both sides are within 50 of the target, in
 							// either orientation. For example, a 420 x 297 target accepts 297 x
@@ -184,7 +184,7 @@ namespace AcObjectExtensions
 							if ((qMedia.X.dtEqual(newPaperSize.X, 50) &&
 							     qMedia.Y.dtEqual(newPaperSize.Y, 50)) || qMedia.Y.dtEqual(newPaperSize.X, 50) && qMedia.X.dtEqual(newPaperSize.Y, 50)) {
 								minDistance = qMedia.GetDistanceTo(newPaperSize);
-								mediaName = q;
+								mediaName = medName;
 							}
 						}
 					}
