@@ -44,9 +44,7 @@ namespace AcObjectExtensions
 		/// <returns></returns>
 		internal static string dtToHandleString(this ObjectId _oid)
 		{
-			string qRet = "";
-			qRet = _oid.Handle.ToString();
-			return qRet;
+			return _oid.Handle.ToString();
 		}
 		
 		/// <summary>
