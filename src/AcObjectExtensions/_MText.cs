@@ -26,12 +26,12 @@ namespace AcObjectExtensions
 			// Text gives the contents without formatting codes.
 			string qText = _mText.Text.Replace("\r", "");
 			string[] qTextArr = qText.Split('\n');
-			bool qFirstRunIsOver = true;
+			bool qIsFirstRun = true;
 			foreach (var item in qTextArr) {
 				// Backslashes are doubled so they show literally when the text is set again, and
 				// lines are joined with the \P paragraph code only when line breaks are asked for.
-				qRet += ((qFirstRunIsOver) ? "" : ((_IncludeLineBreak) ? "\\P" : "")) + item.Replace(@"\", @"\\");
-				qFirstRunIsOver = false;
+				qRet += ((qIsFirstRun) ? "" : ((_IncludeLineBreak) ? "\\P" : "")) + item.Replace(@"\", @"\\");
+				qIsFirstRun = false;
 			}
 			return qRet;
 		}
