@@ -431,13 +431,13 @@ namespace AcObjectExtensions
                         {
                             // The attribute's layer is checked and, when locked, unlocked for the
                             // erase; this flag records whether it needs locking again afterwards.
-                            bool _inverse =
+                            bool _wasLocked =
                                 _Layer.dtLayerIsLocked(_att.LayerId, true, _tr);
                             // Write access is needed before the erase; on a locked layer that
                             // upgrade would fail.
                             _att.UpgradeOpen();
                             _att.Erase(true);
-                            if (_inverse)
+                            if (_wasLocked)
                                 _Layer.dtLayerLockUnlock(_att.LayerId, true, _tr);
                         }
                     }
