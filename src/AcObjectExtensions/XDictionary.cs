@@ -341,13 +341,13 @@ namespace AcObjectExtensions
         {
             Handle _handle;
             ObjectId _oid;
-            Database _dwgs = HostApplicationServices.WorkingDatabase;
+            Database _db = HostApplicationServices.WorkingDatabase;
             try
             {
                 long _handleValue = Convert.ToInt64(_handleStr, 16);
                 _handle = new Handle(_handleValue);
                 // Passing false means erased objects are not requested.
-                _oid = _dwgs.GetObjectId(false, _handle, 0);
+                _oid = _db.GetObjectId(false, _handle, 0);
                 return _oid;
             }
             catch { }
