@@ -75,32 +75,32 @@ namespace AcObjectExtensions
             {
                 // The trailing true opens references even on locked layers. Read access is all the
                 // check needs.
-                using (PdfReference _ents = _tr.GetObject(_entId, OpenMode.ForRead, false, true) as PdfReference)
+                using (PdfReference _pdfRef = _tr.GetObject(_entId, OpenMode.ForRead, false, true) as PdfReference)
                 {
                     // After this loop the list holds only definitions that no reference uses.
                     // Several references to one definition remove it once, and later matches find
                     // nothing to remove.
-                    if (PDFDefinitionIds.Contains(_ents.DefinitionId))
+                    if (PDFDefinitionIds.Contains(_pdfRef.DefinitionId))
                     {
-                        PDFDefinitionIds.Remove(_ents.DefinitionId);
+                        PDFDefinitionIds.Remove(_pdfRef.DefinitionId);
                     }
                 }
             }
             #endregion
 
             #region Pdf-Definitions löschen
-            foreach (ObjectId _notRefRasterDefId in PDFDefinitionIds)
+            foreach (ObjectId _notRefPdfDefId in PDFDefinitionIds)
             {
                 // The dictionary entry is removed before the definition is erased. Erasing first
                 // would leave an entry pointing to an erased object for the rest of the
                 // transaction.
-                using (PdfDefinition _nrrdef = _tr.GetObject(_notRefRasterDefId, OpenMode.ForWrite) as PdfDefinition)
+                using (PdfDefinition _notRefPdfDef = _tr.GetObject(_notRefPdfDefId, OpenMode.ForWrite) as PdfDefinition)
                 {
                     using (DBDictionary _underlaydict = _tr.GetObject(PdfDictionaryId, OpenMode.ForWrite) as DBDictionary)
                     {
-                        _underlaydict.Remove(_notRefRasterDefId);
+                        _underlaydict.Remove(_notRefPdfDefId);
                     }
-                    _nrrdef.Erase(true);
+                    _notRefPdfDef.Erase(true);
                 }
             }
             #endregion
