@@ -361,11 +361,11 @@ namespace AcObjectExtensions
                     _re.Add(_btr.ObjectId);
                 }
             }
-            foreach (ObjectId _l in _db.dtGetLayoutsBlockTableRecords(_tr))
+            foreach (ObjectId _layoutBtrId in _db.dtGetLayoutsBlockTableRecords(_tr))
             {
-                if (!_re.Contains(_l))
+                if (!_re.Contains(_layoutBtrId))
                 {
-                    _re.Add(_l);
+                    _re.Add(_layoutBtrId);
                 }
             }
             return _re;
@@ -448,24 +448,24 @@ namespace AcObjectExtensions
         {
             // Holds upper-cased names of the anonymous blocks that belong to dimensions. These are
             // then skipped, so dimension graphics are not reported as ordinary entities.
-            List<string> _Btr = new List<string>();
+            List<string> _DimBlockNames = new List<string>();
             if (!_IncludeDimensionBlocks)
             {
-                List<Type> _tl = new List<Type>();
-                _tl.Add(typeof(Dimension));
+                List<Type> _DimensionTypes = new List<Type>();
+                _DimensionTypes.Add(typeof(Dimension));
                 // An empty exclusion list is passed here so the dimensions themselves are found in
                 // every block, including nested ones.
-                foreach (ObjectId _en in _db.dtGetAllObjectIds(_tr, _tl, new List<string>()))
+                foreach (ObjectId _dimId in _db.dtGetAllObjectIds(_tr, _DimensionTypes, new List<string>()))
                 {
-                    using (Dimension _dim = _tr.GetObject(_en, OpenMode.ForRead) as Dimension)
+                    using (Dimension _dim = _tr.GetObject(_dimId, OpenMode.ForRead) as Dimension)
                     {
                         // DimBlockId is the block that holds the dimension's generated lines and
                         // text. Its name is what must be excluded.
                         using (BlockTableRecord _btr = _tr.GetObject(_dim.DimBlockId, OpenMode.ForRead) as BlockTableRecord)
                         {
-                            if (!_Btr.Contains(_btr.Name.ToUpper()))
+                            if (!_DimBlockNames.Contains(_btr.Name.ToUpper()))
                             {
-                                _Btr.Add(_btr.Name.ToUpper());
+                                _DimBlockNames.Add(_btr.Name.ToUpper());
                             }
                         }
                     }
@@ -473,7 +473,7 @@ namespace AcObjectExtensions
             }
             // Without dimension blocks, a drawing with 3 dimensions yields 3 excluded names, and
             // their lines, arrows and texts drop out of the result.
-            return _db.dtGetAllObjectIds(_tr, _ofTypeList, _Btr);
+            return _db.dtGetAllObjectIds(_tr, _ofTypeList, _DimBlockNames);
         }
 
         /// <summary>
