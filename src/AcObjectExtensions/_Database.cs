@@ -639,9 +639,9 @@ namespace AcObjectExtensions
             {
                 // CTAB and SetSystemVariable act on the active document, not on _db. This repair
                 // only helps when _db is the active drawing's database.
-                string BlockName = (string)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("CTAB");
+                string _CurrentLayoutName = (string)Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable("CTAB");
                 Autodesk.AutoCAD.ApplicationServices.Application.SetSystemVariable("CTAB", "Model");
-                Autodesk.AutoCAD.ApplicationServices.Application.SetSystemVariable("CTAB", BlockName);
+                Autodesk.AutoCAD.ApplicationServices.Application.SetSystemVariable("CTAB", _CurrentLayoutName);
             }
             // The current space is opened for write so callers can append entities straight away.
             return _tr.GetObject(_db.CurrentSpaceId, OpenMode.ForWrite) as BlockTableRecord;
@@ -1148,14 +1148,14 @@ namespace AcObjectExtensions
                     _SymboltableId = _db.UcsTableId;
                     break;
             }
-            ObjectId _SymboltableRecord = ObjectId.Null;
+            ObjectId _SymboltableRecordId = ObjectId.Null;
             using (SymbolTable _st = _tr.GetObject(_SymboltableId, OpenMode.ForRead) as SymbolTable)
             {
                 try
                 {
                     // A missing name makes the indexer throw. The empty catch turns this into
                     // ObjectId.Null.
-                    _SymboltableRecord = _st[_Name];
+                    _SymboltableRecordId = _st[_Name];
                 }
                 catch
                 {
@@ -1165,9 +1165,9 @@ namespace AcObjectExtensions
             {
                 // With _AsObject true the record is opened for write, and a missing name yields
                 // null through the as-cast. With false the boxed ObjectId is returned.
-                return _tr.GetObject(_SymboltableRecord, OpenMode.ForWrite) as SymbolTableRecord;
+                return _tr.GetObject(_SymboltableRecordId, OpenMode.ForWrite) as SymbolTableRecord;
             }
-            return _SymboltableRecord;
+            return _SymboltableRecordId;
         }
 
         /// <summary>
