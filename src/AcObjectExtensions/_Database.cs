@@ -764,7 +764,7 @@ namespace AcObjectExtensions
                     {
                         // The using disposes each passed entity after it is appended, so callers
                         // must not use their entity objects after this call.
-                        using (Entity item = _ToAddEntities[i] as Entity)
+                        using (Entity item = _ToAddEntities[i])
                         {
                             // An entity that cannot be transformed or appended throws to the
                             // caller, whose transaction then drops the whole block.
@@ -829,7 +829,7 @@ namespace AcObjectExtensions
                     _tr.AddNewlyCreatedDBObject(_neubtr, true);
                     for (int i = 0; i < _ToAddEntities.Count; i++)
                     {
-                        using (Entity item = _ToAddEntities[i] as Entity)
+                        using (Entity item = _ToAddEntities[i])
                         {
                             item.TransformBy(_ucs2wcs);
                             if (_BlockTableRecord.dtAppendEntity(_neubtr, _tr, item) == ObjectId.Null)
