@@ -755,7 +755,7 @@ namespace AcObjectExtensions
                     // becomes the block origin. For example, a line from (10,5) with base point
                     // (10,5) then starts at (0,0).
                     Plane _plane = new Plane(_BasePoint, Vector3d.ZAxis);
-                    Matrix3d _ucs2wcs = Matrix3d.WorldToPlane(_plane);
+                    Matrix3d _wcs2BasePoint = Matrix3d.WorldToPlane(_plane);
                     // The record must be in the block table before entities are appended, so they
                     // get an owner in this database.
                     result = _neubt.Add(_neubtr);
@@ -768,7 +768,7 @@ namespace AcObjectExtensions
                         {
                             // An entity that cannot be transformed or appended throws to the
                             // caller, whose transaction then drops the whole block.
-                            item.TransformBy(_ucs2wcs);
+                            item.TransformBy(_wcs2BasePoint);
                             if (_BlockTableRecord.dtAppendEntity(_neubtr, _tr, item) == ObjectId.Null)
                             {
                                 throw new Exception("Objekt konnte dem Block \"" + _BlockName + "\" nicht hinzugefügt werden!");
@@ -824,14 +824,14 @@ namespace AcObjectExtensions
                     // the origin, and a failing entity throws to the caller.
                     _neubtr.Name = "*" + _KennBuchstabe;
                     Plane _plane = new Plane(_BasePoint, Vector3d.ZAxis);
-                    Matrix3d _ucs2wcs = Matrix3d.WorldToPlane(_plane);
+                    Matrix3d _wcs2BasePoint = Matrix3d.WorldToPlane(_plane);
                     result = _neubt.Add(_neubtr);
                     _tr.AddNewlyCreatedDBObject(_neubtr, true);
                     for (int i = 0; i < _ToAddEntities.Count; i++)
                     {
                         using (Entity item = _ToAddEntities[i])
                         {
-                            item.TransformBy(_ucs2wcs);
+                            item.TransformBy(_wcs2BasePoint);
                             if (_BlockTableRecord.dtAppendEntity(_neubtr, _tr, item) == ObjectId.Null)
                             {
                                 throw new Exception("Objekt konnte dem Block \"" + _neubtr.Name + "\" nicht hinzugefügt werden!");
