@@ -1437,17 +1437,17 @@ namespace AcObjectExtensions
             }
             try
             {
-                ObjectIdCollection _Btrs = new ObjectIdCollection();
+                ObjectIdCollection _SymbolIds = new ObjectIdCollection();
                 #region Liste der zu uebertragenden BlockIds ermitteln
                 // Both tables are found by class name, so source and target tables always have the
                 // same kind.
-                ObjectId _BtBs = _sourceDb.GetSymbolTableByClassName(_SymTableClassName);
-                ObjectId _BtBt = _db.GetSymbolTableByClassName(_SymTableClassName);
+                ObjectId _SourceTableId = _sourceDb.GetSymbolTableByClassName(_SymTableClassName);
+                ObjectId _TargetTableId = _db.GetSymbolTableByClassName(_SymTableClassName);
                 using (Transaction _Tr = _sourceDb.TransactionManager.StartTransaction())
                 {
-                    using (SymbolTable _srcBt = _Tr.GetObject(_BtBs, OpenMode.ForRead, false) as SymbolTable)
+                    using (SymbolTable _srcTable = _Tr.GetObject(_SourceTableId, OpenMode.ForRead, false) as SymbolTable)
                     {
-                        foreach (ObjectId _Id in _srcBt)
+                        foreach (ObjectId _Id in _srcTable)
                         {
                             using (SymbolTableRecord _Srcst = _Tr.GetObject(_Id, OpenMode.ForRead, false) as SymbolTableRecord)
                             {
@@ -1455,20 +1455,20 @@ namespace AcObjectExtensions
                                 // default ones such as layer "0".
                                 if ((_Names.Count == 0) || (_Names.Contains(_Srcst.Name.ToUpper())))
                                 {
-                                    _Btrs.Add(_Id);
+                                    _SymbolIds.Add(_Id);
                                 }
                             }
                         }
                     }
                 }
                 #endregion
-                if (_Btrs.Count > 0)
+                if (_SymbolIds.Count > 0)
                 {
                     IdMapping _map = new IdMapping();
                     try
                     {
                         // The first try replaces existing records with the source versions.
-                        _sourceDb.WblockCloneObjects(_Btrs, _BtBt, _map, DuplicateRecordCloning.Replace, false);
+                        _sourceDb.WblockCloneObjects(_SymbolIds, _TargetTableId, _map, DuplicateRecordCloning.Replace, false);
                         _re = true;
                     }
                     catch
@@ -1476,7 +1476,7 @@ namespace AcObjectExtensions
                         // If replacing fails, the same records are cloned again with Ignore, so
                         // existing target records are kept. A failure here reaches the outer catch
                         // and is reported.
-                        _sourceDb.WblockCloneObjects(_Btrs, _BtBt, _map, DuplicateRecordCloning.Ignore, false);
+                        _sourceDb.WblockCloneObjects(_SymbolIds, _TargetTableId, _map, DuplicateRecordCloning.Ignore, false);
                         _re = true;
                     }
                 }
