@@ -1507,10 +1507,10 @@ namespace AcObjectExtensions
                 {
                     try
                     {
-                        Autodesk.AutoCAD.DatabaseServices.ObjectId _btr = (Autodesk.AutoCAD.DatabaseServices.ObjectId)_pi.GetValue(_cdb, null);
-                        if (_btr != ObjectId.Null)
+                        Autodesk.AutoCAD.DatabaseServices.ObjectId _propertyId = (Autodesk.AutoCAD.DatabaseServices.ObjectId)_pi.GetValue(_cdb, null);
+                        if (_propertyId != ObjectId.Null)
                         {
-                            _Ids.Add(_btr);
+                            _Ids.Add(_propertyId);
                         }
                     }
                     catch
