@@ -1647,13 +1647,13 @@ namespace AcObjectExtensions
                                             // as they are.
                                             if (_ent.Layer != "0")
                                             {
-                                                using (LayerTableRecord _erltr = _tr1.GetObject(_ent.LayerId, OpenMode.ForRead) as LayerTableRecord)
+                                                using (LayerTableRecord _entLayer = _tr1.GetObject(_ent.LayerId, OpenMode.ForRead) as LayerTableRecord)
                                                 {
-                                                    if (_ent.Color == _Color._ByLayer) _byColor = _erltr.Color;
+                                                    if (_ent.Color == _Color._ByLayer) _byColor = _entLayer.Color;
                                                     // ByLayer is detected by comparing with the source's
                                                     // ByLayerLinetype id. A ByBlock linetype is left as
                                                     // is.
-                                                    if (_ent.LinetypeId == _sourceDb.ByLayerLinetype) _byLinetypeId = _erltr.LinetypeObjectId;
+                                                    if (_ent.LinetypeId == _sourceDb.ByLayerLinetype) _byLinetypeId = _entLayer.LinetypeObjectId;
                                                 }
                                             }
                                             #endregion
@@ -2122,14 +2122,14 @@ namespace AcObjectExtensions
                                 // RepairPreExtendedSymbolName replaces characters that are not
                                 // allowed. If the repaired name already exists, that layer is
                                 // reused instead of a duplicate being made.
-                                string _NameWithXrefPrefix = SymbolUtilityServices.RepairPreExtendedSymbolName(_LayerName, false);
-                                if (_db.dtLayerExists(_tr, _NameWithXrefPrefix))
+                                string _RepairedName = SymbolUtilityServices.RepairPreExtendedSymbolName(_LayerName, false);
+                                if (_db.dtLayerExists(_tr, _RepairedName))
                                 {
-                                    _LayerId = _db.dtGetLayerTableRecordId(_tr, _NameWithXrefPrefix);
+                                    _LayerId = _db.dtGetLayerTableRecordId(_tr, _RepairedName);
                                 }
                                 else
                                 {
-                                    _ltr.Name = _NameWithXrefPrefix;
+                                    _ltr.Name = _RepairedName;
                                     _lt.Add(_ltr);
                                     _tr.AddNewlyCreatedDBObject(_ltr, true);
                                     _LayerId = _ltr.ObjectId;
@@ -2457,8 +2457,8 @@ namespace AcObjectExtensions
                         // _Transparenz is a percent where 0 is opaque. The alpha is
                         // (100-p)*255/100 in integer math, so 25 gives 191 and 100 gives 0. Values
                         // outside 0..100 overflow Convert.ToByte and are reported.
-                        byte r = Convert.ToByte((100 - _Transparenz) * 255 / 100);
-                        _ltr.Transparency = new Transparency(r);
+                        byte _alpha = Convert.ToByte((100 - _Transparenz) * 255 / 100);
+                        _ltr.Transparency = new Transparency(_alpha);
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception _e)
                     {
