@@ -2784,25 +2784,25 @@ namespace AcObjectExtensions
         internal static string dtSelectLayerDialog(this Database _db, Transaction _tr, string _Message, bool _IncludeXRefLayers, bool _OnlyXRefLayers)
         {
             string _return = "";
-            List<string> _ls = new List<string>();
+            List<string> _layerNames = new List<string>();
             foreach (string _lname in _db.dtGetLayers(_tr, _IncludeXRefLayers, _OnlyXRefLayers).Keys)
             {
-                _ls.Add(_lname);
+                _layerNames.Add(_lname);
             }
             // An empty list returns null, and a single layer is returned without showing the
             // dialog.
-            if (_ls.Count == 0) return null;
-            if (_ls.Count > 1)
+            if (_layerNames.Count == 0) return null;
+            if (_layerNames.Count > 1)
             {
-                frmsExtensions.SelectListItemDialog _SDl = new frmsExtensions.SelectListItemDialog("Layer wählen", _Message, _ls);
-                _SDl.ShowDialog();
+                frmsExtensions.SelectListItemDialog _dialog = new frmsExtensions.SelectListItemDialog("Layer wählen", _Message, _layerNames);
+                _dialog.ShowDialog();
                 // The dialog's _StyleName holds the chosen entry. Its value after a cancel depends
                 // on the dialog.
-                _return = _SDl._StyleName;
+                _return = _dialog._StyleName;
             }
             else
             {
-                _return = _ls[0];
+                _return = _layerNames[0];
             }
             return _return;
         }
@@ -3364,11 +3364,11 @@ namespace AcObjectExtensions
         {
             // The graph is built with includeGhosts true. Only direct children of the host drawing
             // are detached, and nested xrefs go with their parent.
-            XrefGraph xg = _db.GetHostDwgXrefGraph(true);
+            XrefGraph xrefGraph = _db.GetHostDwgXrefGraph(true);
             ObjectIdCollection Xrefs = new ObjectIdCollection();
-            for (int i = 0; i < xg.RootNode.NumOut; i++)
+            for (int i = 0; i < xrefGraph.RootNode.NumOut; i++)
             {
-                XrefGraphNode xNode = xg.RootNode.Out(i) as XrefGraphNode;
+                XrefGraphNode xNode = xrefGraph.RootNode.Out(i) as XrefGraphNode;
                 Xrefs.Add(xNode.BlockTableRecordId);
             }
             foreach (ObjectId _Objectid in Xrefs)
@@ -3705,9 +3705,9 @@ namespace AcObjectExtensions
                 {
                     // A layout's block table record points back to its Layout object. The layout
                     // name, not the block name, is what CTAB expects.
-                    using (BlockTableRecord _lb = _tr.GetObject(_LayoutId, OpenMode.ForRead) as BlockTableRecord)
+                    using (BlockTableRecord _layoutBtr = _tr.GetObject(_LayoutId, OpenMode.ForRead) as BlockTableRecord)
                     {
-                        _Loid = _lb.LayoutId;
+                        _Loid = _layoutBtr.LayoutId;
                     }
                 }
                 string _laName = "";
@@ -3858,9 +3858,9 @@ namespace AcObjectExtensions
                                         foreach (string _attr in _Attributes)
                                         {
                                             // Substring(0, Length-1) throws for an empty entry.
-                                            string _tempattr = _attr.Substring(0, _attr.Length - 1);
+                                            string _prefix = _attr.Substring(0, _attr.Length - 1);
                                             if ((_attr.EndsWith("*"))
-                                                && (((AttributeDefinition)_ent).Tag.ToUpper().StartsWith(_tempattr.ToUpper())))
+                                                && (((AttributeDefinition)_ent).Tag.ToUpper().StartsWith(_prefix.ToUpper())))
                                             {
                                                 // A wildcard hit marks the wildcard entry itself
                                                 // for this block only; the caller's list stays
