@@ -1733,8 +1733,7 @@ namespace AcObjectExtensions
                 // An empty name copies nothing. Names are compared case-sensitively.
                 if (_PlottSettingsName != "")
                 {
-                    ObjectId _plotDictId = _dbSource.PlotSettingsDictionaryId;
-                    using (DBDictionary _pdct = (_tr1.GetObject(_plotDictId, OpenMode.ForRead, false, false) as DBDictionary))
+                    using (DBDictionary _pdct = (_tr1.GetObject(_dbSource.PlotSettingsDictionaryId, OpenMode.ForRead, false, false) as DBDictionary))
                     {
                         foreach (DBDictionaryEntry _dbe in _pdct)
                         {
@@ -2825,8 +2824,7 @@ namespace AcObjectExtensions
                 long _LongValue = System.Convert.ToInt64(_HandleStr, 16);
                 Handle _Handle = new Handle(_LongValue);
                 // GetObjectId(false, ...) does not create an id for an unknown handle.
-                ObjectId _ObjId = _db.GetObjectId(false, _Handle, 0);
-                return _ObjId;
+                return _db.GetObjectId(false, _Handle, 0);
             }
             catch
             {
