@@ -322,11 +322,11 @@ namespace AcObjectExtensions
                     // keeps running after a match, so the cost grows with table size either way.
                     foreach (ObjectId _recId in _st)
                     {
-                        using (SymbolTableRecord _str = _tr.GetObject(_recId, OpenMode.ForRead) as SymbolTableRecord)
+                        using (SymbolTableRecord _record = _tr.GetObject(_recId, OpenMode.ForRead) as SymbolTableRecord)
                         {
                             // ToUpper uses the current culture, so the result for non-ASCII names
                             // can depend on locale. A null _Name throws here.
-                            if (_str.Name.ToUpper() == _Name.ToUpper())
+                            if (_record.Name.ToUpper() == _Name.ToUpper())
                             {
                                 _re = true;
                             }
@@ -556,7 +556,7 @@ namespace AcObjectExtensions
             // Names are upper-cased and de-duplicated, so a block shared by several dimensions
             // appears once. DimBlockId is the dimension's own graphics block; BlockName would be
             // the owning space.
-            List<string> _Btrs = new List<string>();
+            List<string> _DimBlockNames = new List<string>();
             List<Type> _Types = new List<Type>();
             _Types.Add(typeof(Dimension));
             foreach (ObjectId _objId in _db.dtGetAllObjectIds(_tr, _Types, new List<string>()))
@@ -564,13 +564,13 @@ namespace AcObjectExtensions
                 using (Dimension _Dim = _tr.GetObject(_objId, OpenMode.ForRead) as Dimension)
                 {
                     string _DimBlockName = ((BlockTableRecord)_tr.GetObject(_Dim.DimBlockId, OpenMode.ForRead)).Name.ToUpper();
-                    if (!_Btrs.Contains(_DimBlockName))
+                    if (!_DimBlockNames.Contains(_DimBlockName))
                     {
-                        _Btrs.Add(_DimBlockName);
+                        _DimBlockNames.Add(_DimBlockName);
                     }
                 }
             }
-            return _Btrs;
+            return _DimBlockNames;
         }
 
         /// <summary>
@@ -3832,7 +3832,7 @@ namespace AcObjectExtensions
                 // Add throws if the list holds the same name twice in different case.
                 _attrnames.Add(_attr.ToUpper(), false);
             }
-            List<string> _Block = new List<string>();
+            List<string> _MatchingBlockNames = new List<string>();
             using (Transaction _tr = _db.TransactionManager.StartTransaction())
             {
                 foreach (ObjectId _btrId in _db.dtGetBlockTableRecords(_tr, true))
@@ -3886,13 +3886,13 @@ namespace AcObjectExtensions
                         }
                         if (_HasAll)
                         {
-                            _Block.Add(_BlockName);
+                            _MatchingBlockNames.Add(_BlockName);
                         }
                     }
                 }
                 _tr.Commit();
             }
-            return _Block;
+            return _MatchingBlockNames;
         }
 
         /// <summary>
@@ -3930,7 +3930,7 @@ namespace AcObjectExtensions
             {
                 _attrnames.Add(_attr.ToUpper(), false);
             }
-            List<string> _Block = new List<string>();
+            List<string> _MatchingBlockNames = new List<string>();
             using (Transaction _tr = _db.TransactionManager.StartTransaction())
             {
                 foreach (ObjectId _btrId in _db.dtGetBlockTableRecords(_tr, true))
@@ -3962,13 +3962,13 @@ namespace AcObjectExtensions
                         }
                         if (_HasOne)
                         {
-                            _Block.Add(_BlockName);
+                            _MatchingBlockNames.Add(_BlockName);
                         }
                     }
                 }
                 _tr.Commit();
             }
-            return _Block;
+            return _MatchingBlockNames;
         }
 
         /// <summary>
