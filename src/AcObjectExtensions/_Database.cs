@@ -122,11 +122,11 @@ namespace AcObjectExtensions
             }
             List<ObjectId> RasterDefinitionIds = new List<ObjectId>();
             #region RasterDefinitionsIds in Liste überführen
-            using (DBDictionary _itr = _tr.GetObject(RasterDictionaryId, OpenMode.ForRead) as DBDictionary)
+            using (DBDictionary _rasterDict = _tr.GetObject(RasterDictionaryId, OpenMode.ForRead) as DBDictionary)
             {
-                foreach (DBDictionaryEntry _pItr in _itr)
+                foreach (DBDictionaryEntry _entry in _rasterDict)
                 {
-                    RasterDefinitionIds.Add(_pItr.Value);
+                    RasterDefinitionIds.Add(_entry.Value);
                 }
             }
             // With an empty dictionary there is nothing to purge, so the full entity scan is
@@ -158,9 +158,9 @@ namespace AcObjectExtensions
                 {
                     // The dictionary is reopened for each definition so the entry is removed
                     // before that definition is erased.
-                    using (DBDictionary _ritr = _tr.GetObject(RasterDictionaryId, OpenMode.ForWrite) as DBDictionary)
+                    using (DBDictionary _rasterDict = _tr.GetObject(RasterDictionaryId, OpenMode.ForWrite) as DBDictionary)
                     {
-                        _ritr.Remove(_notRefRasterDefId);
+                        _rasterDict.Remove(_notRefRasterDefId);
                     }
                     _nrrdef.Erase(true);
                 }
@@ -1776,9 +1776,9 @@ namespace AcObjectExtensions
             Dictionary<string, ObjectId> _re = new Dictionary<string, ObjectId>();
             using (DBDictionary _pdct = _tr.GetObject(_db.PlotSettingsDictionaryId, OpenMode.ForRead, false, false) as DBDictionary)
             {
-                foreach (DBDictionaryEntry _pItr in _pdct)
+                foreach (DBDictionaryEntry _entry in _pdct)
                 {
-                    using (PlotSettings _ps = _tr.GetObject(_pItr.Value, OpenMode.ForRead) as PlotSettings)
+                    using (PlotSettings _ps = _tr.GetObject(_entry.Value, OpenMode.ForRead) as PlotSettings)
                     {
                         // Add throws if two entries share a PlotSettingsName. Names are the keys
                         // here.
@@ -1803,12 +1803,12 @@ namespace AcObjectExtensions
 
             using (DBDictionary _pdct = _tr.GetObject(_db.PlotSettingsDictionaryId, OpenMode.ForRead, false, false) as DBDictionary)
             {
-                foreach (DBDictionaryEntry _pItr in _pdct)
+                foreach (DBDictionaryEntry _entry in _pdct)
                 {
                     Dictionary<string, object> _PlaySettingData = new Dictionary<string, object>();
                     // Read through Open rather than _tr, so each entry is closed by the using
                     // block.
-                    using (PlotSettings _ps = _pItr.Value.Open(OpenMode.ForRead) as PlotSettings)
+                    using (PlotSettings _ps = _entry.Value.Open(OpenMode.ForRead) as PlotSettings)
                     {
                         _PlaySettingData.Add("Druckername", _ps.PlotConfigurationName);
                         _PlaySettingData.Add("Papierformat (Medium)", _ps.CanonicalMediaName);
@@ -1875,9 +1875,9 @@ namespace AcObjectExtensions
             bool _exists = false;
             using (DBDictionary _pdct = _tr.GetObject(_plotDictId, OpenMode.ForRead, false, false) as DBDictionary)
             {
-                foreach (DBDictionaryEntry _pItr in _pdct)
+                foreach (DBDictionaryEntry _entry in _pdct)
                 {
-                    _psId = _pItr.Value;
+                    _psId = _entry.Value;
                     using (PlotSettings _ps = _psId.Open(OpenMode.ForRead) as PlotSettings)
                     {
                         // Names are compared case-insensitively, unlike dtImportPlotSettings.
@@ -1994,9 +1994,9 @@ namespace AcObjectExtensions
                 ObjectId _psIdforOverwrite = ObjectId.Null;
                 using (DBDictionary _pdct = _tr.GetObject(_plotDictId, OpenMode.ForRead, false, false) as DBDictionary)
                 {
-                    foreach (DBDictionaryEntry _pItr in _pdct)
+                    foreach (DBDictionaryEntry _entry in _pdct)
                     {
-                        _psId = _pItr.Value;
+                        _psId = _entry.Value;
                         using (PlotSettings _ps = _psId.Open(OpenMode.ForWrite) as PlotSettings)
                         {
                             if (_Name.ToUpper() == _ps.PlotSettingsName.ToUpper())
@@ -3389,13 +3389,13 @@ namespace AcObjectExtensions
             Dictionary<ObjectId, string> _RasterDefinitionIds_2_Name = new Dictionary<ObjectId, string>();
             if (_RasterDictionarieId != ObjectId.Null)
             {
-                using (DBDictionary _itr = _tr.GetObject(_RasterDictionarieId, OpenMode.ForRead) as DBDictionary)
+                using (DBDictionary _rasterDict = _tr.GetObject(_RasterDictionarieId, OpenMode.ForRead) as DBDictionary)
                 {
-                    foreach (DBDictionaryEntry _pItr in _itr)
+                    foreach (DBDictionaryEntry _entry in _rasterDict)
                     {
                         // The definition ids and their dictionary keys are kept so both the
                         // entries and the objects can be removed after all images are gone.
-                        _RasterDefinitionIds_2_Name.Add(_pItr.Value, _pItr.Key);
+                        _RasterDefinitionIds_2_Name.Add(_entry.Value, _entry.Key);
                     }
                 }
                 foreach (ObjectId _entityOid in _db.dtGetAllObjectIds(_tr, new List<Type>() { typeof(RasterImage) }))
@@ -3409,11 +3409,11 @@ namespace AcObjectExtensions
                 }
                 // Entries are removed by key before their definitions are erased, so no dictionary
                 // entry points to an erased definition.
-                using (DBDictionary _ritr = _tr.GetObject(_RasterDictionarieId, OpenMode.ForWrite) as DBDictionary)
+                using (DBDictionary _rasterDict = _tr.GetObject(_RasterDictionarieId, OpenMode.ForWrite) as DBDictionary)
                 {
                     foreach (string _n in _RasterDefinitionIds_2_Name.Values)
                     {
-                        _ritr.Remove(_n);
+                        _rasterDict.Remove(_n);
                     }
                     foreach (ObjectId _oid in _RasterDefinitionIds_2_Name.Keys)
                     {
@@ -3454,14 +3454,14 @@ namespace AcObjectExtensions
             #endregion
             if (_DictionarieId != ObjectId.Null)
             {
-                using (DBDictionary _itr = _tr.GetObject(_DictionarieId, OpenMode.ForRead) as DBDictionary)
+                using (DBDictionary _underlaydict = _tr.GetObject(_DictionarieId, OpenMode.ForRead) as DBDictionary)
                 {
-                    foreach (DBDictionaryEntry _pItr in _itr)
+                    foreach (DBDictionaryEntry _entry in _underlaydict)
                     {
-                        DwfDefinition _def = _tr.GetObject(_pItr.Value, OpenMode.ForRead) as DwfDefinition;
+                        DwfDefinition _def = _tr.GetObject(_entry.Value, OpenMode.ForRead) as DwfDefinition;
                         using (_def)
                         {
-                            _DefinitionIds_2_Name.Add(_pItr.Value, _pItr.Key);
+                            _DefinitionIds_2_Name.Add(_entry.Value, _entry.Key);
                         }
                     }
                 }
@@ -3474,11 +3474,11 @@ namespace AcObjectExtensions
                         _ents.Erase(true);
                     }
                 }
-                using (DBDictionary _ritr = _tr.GetObject(_DictionarieId, OpenMode.ForWrite) as DBDictionary)
+                using (DBDictionary _underlaydict = _tr.GetObject(_DictionarieId, OpenMode.ForWrite) as DBDictionary)
                 {
                     foreach (string _n in _DefinitionIds_2_Name.Values)
                     {
-                        _ritr.Remove(_n);
+                        _underlaydict.Remove(_n);
                     }
                     foreach (ObjectId _oid in _DefinitionIds_2_Name.Keys)
                     {
@@ -3520,11 +3520,11 @@ namespace AcObjectExtensions
 
             if (_DictionarieId != ObjectId.Null)
             {
-                using (DBDictionary _itr = _tr.GetObject(_DictionarieId, OpenMode.ForRead) as DBDictionary)
+                using (DBDictionary _underlaydict = _tr.GetObject(_DictionarieId, OpenMode.ForRead) as DBDictionary)
                 {
-                    foreach (DBDictionaryEntry _pItr in _itr)
+                    foreach (DBDictionaryEntry _entry in _underlaydict)
                     {
-                        _DefinitionIds_2_Name.Add(_pItr.Value, _pItr.Key);
+                        _DefinitionIds_2_Name.Add(_entry.Value, _entry.Key);
                     }
                 }
                 foreach (ObjectId _entityOid in _db.dtGetAllObjectIds(_tr, new List<Type>() { typeof(PdfReference) }))
@@ -3534,11 +3534,11 @@ namespace AcObjectExtensions
                         _ents.Erase(true);
                     }
                 }
-                using (DBDictionary _ritr = _tr.GetObject(_DictionarieId, OpenMode.ForWrite) as DBDictionary)
+                using (DBDictionary _underlaydict = _tr.GetObject(_DictionarieId, OpenMode.ForWrite) as DBDictionary)
                 {
                     foreach (string _n in _DefinitionIds_2_Name.Values)
                     {
-                        _ritr.Remove(_n);
+                        _underlaydict.Remove(_n);
                     }
                     foreach (ObjectId _oid in _DefinitionIds_2_Name.Keys)
                     {
@@ -3579,11 +3579,11 @@ namespace AcObjectExtensions
 
             if (_DictionarieId != ObjectId.Null)
             {
-                using (DBDictionary _itr = _tr.GetObject(_DictionarieId, OpenMode.ForRead) as DBDictionary)
+                using (DBDictionary _underlaydict = _tr.GetObject(_DictionarieId, OpenMode.ForRead) as DBDictionary)
                 {
-                    foreach (DBDictionaryEntry _pItr in _itr)
+                    foreach (DBDictionaryEntry _entry in _underlaydict)
                     {
-                        _DefinitionIds_2_Name.Add(_pItr.Value, _pItr.Key);
+                        _DefinitionIds_2_Name.Add(_entry.Value, _entry.Key);
                     }
                 }
                 foreach (ObjectId _entityOid in _db.dtGetAllObjectIds(_tr, new List<Type>() { typeof(DgnReference) }))
@@ -3593,11 +3593,11 @@ namespace AcObjectExtensions
                         _ents.Erase(true);
                     }
                 }
-                using (DBDictionary _ritr = _tr.GetObject(_DictionarieId, OpenMode.ForWrite) as DBDictionary)
+                using (DBDictionary _underlaydict = _tr.GetObject(_DictionarieId, OpenMode.ForWrite) as DBDictionary)
                 {
                     foreach (string _n in _DefinitionIds_2_Name.Values)
                     {
-                        _ritr.Remove(_n);
+                        _underlaydict.Remove(_n);
                     }
                     foreach (ObjectId _oid in _DefinitionIds_2_Name.Keys)
                     {
@@ -3637,11 +3637,11 @@ namespace AcObjectExtensions
             List<ObjectId> _re = new List<ObjectId>();
             // The named objects dictionary is opened for write, though only read here. Under a
             // read-only transaction it fails.
-            using (DBDictionary _itr = _tr.GetObject(_db.NamedObjectsDictionaryId, OpenMode.ForWrite) as DBDictionary)
+            using (DBDictionary _namedObjectsDict = _tr.GetObject(_db.NamedObjectsDictionaryId, OpenMode.ForWrite) as DBDictionary)
             {
-                foreach (DBDictionaryEntry _pItr in _itr)
+                foreach (DBDictionaryEntry _entry in _namedObjectsDict)
                 {
-                    _re.Add(_pItr.Value);
+                    _re.Add(_entry.Value);
                 }
             }
             return _re;
@@ -3657,15 +3657,15 @@ namespace AcObjectExtensions
         internal static ObjectId dtGetDBDictionary(this Database _db, Transaction _tr, string _Key)
         {
             ObjectId _re = ObjectId.Null;
-            using (DBDictionary _itr = _tr.GetObject(_db.NamedObjectsDictionaryId, OpenMode.ForWrite) as DBDictionary)
+            using (DBDictionary _namedObjectsDict = _tr.GetObject(_db.NamedObjectsDictionaryId, OpenMode.ForWrite) as DBDictionary)
             {
-                foreach (DBDictionaryEntry _pItr in _itr)
+                foreach (DBDictionaryEntry _entry in _namedObjectsDict)
                 {
                     // Keys are compared case-insensitively. With duplicate-looking keys, the last
                     // match wins.
-                    if (_pItr.Key.ToUpper() == _Key.ToUpper())
+                    if (_entry.Key.ToUpper() == _Key.ToUpper())
                     {
-                        _re = _pItr.Value;
+                        _re = _entry.Value;
                     }
                 }
             }
