@@ -1324,14 +1324,14 @@ namespace AcObjectExtensions
             try
             {
                 ObjectIdCollection _Btrs = new ObjectIdCollection();
-                using (Transaction _Tr = _sourceDb.TransactionManager.StartTransaction())
+                using (Transaction _sourceTr = _sourceDb.TransactionManager.StartTransaction())
                 {
                     #region Liste der zu uebertragenden BlockIds ermitteln
-                    using (BlockTable _srcBt = (BlockTable)_Tr.GetObject(_sourceDb.BlockTableId, OpenMode.ForRead, false))
+                    using (BlockTable _srcBt = (BlockTable)_sourceTr.GetObject(_sourceDb.BlockTableId, OpenMode.ForRead, false))
                     {
                         foreach (ObjectId _Id in _srcBt)
                         {
-                            using (BlockTableRecord _srcbtr = (BlockTableRecord)_Tr.GetObject(_Id, OpenMode.ForRead, false))
+                            using (BlockTableRecord _srcbtr = (BlockTableRecord)_sourceTr.GetObject(_Id, OpenMode.ForRead, false))
                             {
                                 // An explicitly named block is taken even if it is anonymous, a
                                 // layout or an xref. The filters below apply only in import-all
@@ -1443,13 +1443,13 @@ namespace AcObjectExtensions
                 // same kind.
                 ObjectId _SourceTableId = _sourceDb.GetSymbolTableByClassName(_SymTableClassName);
                 ObjectId _TargetTableId = _db.GetSymbolTableByClassName(_SymTableClassName);
-                using (Transaction _Tr = _sourceDb.TransactionManager.StartTransaction())
+                using (Transaction _sourceTr = _sourceDb.TransactionManager.StartTransaction())
                 {
-                    using (SymbolTable _srcTable = _Tr.GetObject(_SourceTableId, OpenMode.ForRead, false) as SymbolTable)
+                    using (SymbolTable _srcTable = _sourceTr.GetObject(_SourceTableId, OpenMode.ForRead, false) as SymbolTable)
                     {
                         foreach (ObjectId _Id in _srcTable)
                         {
-                            using (SymbolTableRecord _Srcst = _Tr.GetObject(_Id, OpenMode.ForRead, false) as SymbolTableRecord)
+                            using (SymbolTableRecord _Srcst = _sourceTr.GetObject(_Id, OpenMode.ForRead, false) as SymbolTableRecord)
                             {
                                 // An empty name list selects every record of the table, including
                                 // default ones such as layer "0".
