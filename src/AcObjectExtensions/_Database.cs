@@ -2615,7 +2615,7 @@ namespace AcObjectExtensions
         /// <param name="_LayerToLock"></param>
         internal static void dtLayerLock(this Database _db, Transaction _tr, List<string> _LayerToLock)
         {
-            // Passes true, so despite its name _Unlock is the value given to IsLocked: true locks.
+            // Passes true for _Lock, the value given to IsLocked: true locks.
             _db.dtLayerLock(_tr, _LayerToLock, true);
         }
 
@@ -2625,8 +2625,8 @@ namespace AcObjectExtensions
         /// <param name="_db"></param>
         /// <param name="_tr"></param>
         /// <param name="_LayerToLock"></param>
-        /// <param name="_Unlock">Wert für IsLocked</param>
-        internal static void dtLayerLock(this Database _db, Transaction _tr, List<string> _LayerToLock, bool _Unlock)
+        /// <param name="_Lock">Wert für IsLocked</param>
+        internal static void dtLayerLock(this Database _db, Transaction _tr, List<string> _LayerToLock, bool _Lock)
         {
             Dictionary<string, ObjectId> _LayersDic = _db.dtGetLayers(_tr);
             foreach (string _LyaerName in _LayerToLock)
@@ -2638,7 +2638,7 @@ namespace AcObjectExtensions
                     ObjectId _LayerId = _LayersDic[_LyaerName];
                     using (LayerTableRecord _ltr = _tr.GetObject(_LayerId, OpenMode.ForWrite) as LayerTableRecord)
                     {
-                        _ltr.IsLocked = _Unlock;
+                        _ltr.IsLocked = _Lock;
                     }
                 }
             }
