@@ -2649,11 +2649,11 @@ namespace AcObjectExtensions
         /// </summary>
         /// <param name="_db"></param>
         /// <param name="_tr"></param>
-        /// <param name="_LayerToLock"></param>
-        internal static void dtLayerFreeze(this Database _db, Transaction _tr, List<string> _LayerToLock)
+        /// <param name="_LayerNames"></param>
+        internal static void dtLayerFreeze(this Database _db, Transaction _tr, List<string> _LayerNames)
         {
             // false for _Tauen means freeze.
-            _db.dtLayerFreeze(_tr, _LayerToLock, false);
+            _db.dtLayerFreeze(_tr, _LayerNames, false);
         }
 
         /// <summary>
@@ -2661,12 +2661,12 @@ namespace AcObjectExtensions
         /// </summary>
         /// <param name="_db"></param>
         /// <param name="_tr"></param>
-        /// <param name="_LayerToLock"></param>
+        /// <param name="_LayerNames"></param>
         /// <param name="_Tauen"></param>
-        internal static void dtLayerFreeze(this Database _db, Transaction _tr, List<string> _LayerToLock, bool _Tauen)
+        internal static void dtLayerFreeze(this Database _db, Transaction _tr, List<string> _LayerNames, bool _Tauen)
         {
             Dictionary<string, ObjectId> _LayersDic = _db.dtGetLayers(_tr);
-            foreach (string _LyaerName in _LayerToLock)
+            foreach (string _LyaerName in _LayerNames)
             {
                 if (_LayersDic.ContainsKey(_LyaerName))
                 {
@@ -2685,11 +2685,11 @@ namespace AcObjectExtensions
         /// </summary>
         /// <param name="_db"></param>
         /// <param name="_tr"></param>
-        /// <param name="_LayerToLock"></param>
-        internal static void dtLayerOff(this Database _db, Transaction _tr, List<string> _LayerToLock)
+        /// <param name="_LayerNames"></param>
+        internal static void dtLayerOff(this Database _db, Transaction _tr, List<string> _LayerNames)
         {
             // false for _On means switch off.
-            _db.dtLayerOff(_tr, _LayerToLock, false);
+            _db.dtLayerOff(_tr, _LayerNames, false);
         }
 
         /// <summary>
@@ -2697,12 +2697,12 @@ namespace AcObjectExtensions
         /// </summary>
         /// <param name="_db"></param>
         /// <param name="_tr"></param>
-        /// <param name="_LayerToLock"></param>
+        /// <param name="_LayerNames"></param>
         /// <param name="_On"></param>
-        internal static void dtLayerOff(this Database _db, Transaction _tr, List<string> _LayerToLock, bool _On)
+        internal static void dtLayerOff(this Database _db, Transaction _tr, List<string> _LayerNames, bool _On)
         {
             Dictionary<string, ObjectId> _LayersDic = _db.dtGetLayers(_tr);
-            foreach (string _LyaerName in _LayerToLock)
+            foreach (string _LyaerName in _LayerNames)
             {
                 if (_LayersDic.ContainsKey(_LyaerName))
                 {
